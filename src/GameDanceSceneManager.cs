@@ -1,10 +1,10 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CocoCommon.GlobalCommon;
-using CocoCommon.DressOrganization;
-using CocoCommon.EmbeddedAdvertising;
-using CocoCommon.SceneManagement;
+using TallenorCommon.GlobalCommon;
+using TallenorCommon.DressOrganization;
+using TallenorCommon.EmbeddedAdvertising;
+using TallenorCommon.SceneManagement;
 
 [AddComponentMenu("Game/Global/Scene Manager - Main")]
 public class GameDanceSceneManager : GameSceneManagerBase
@@ -33,7 +33,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
     int mDressupHighScore = 180;
     public int mDanceHighScore = 460;
 
-    private CocoDanceButtonIndexData mDanceIndexData;
+    private TallenorDanceButtonIndexData mDanceIndexData;
     string mDanceDataFile = "dance_normal.json";
     private bool mIsDancing = false;
     private int mCurDanceBtnIndex = 0;
@@ -66,17 +66,17 @@ public class GameDanceSceneManager : GameSceneManagerBase
 
     private PlayStatus mPlayStatus;
     private GameData mData;
-    private CocoRoleIdleAnimationPlayer[] mCharacterAnimPlayers;
+    private TallenorRoleIdleAnimationPlayer[] mCharacterAnimPlayers;
     private GameObject mRoleRingObj;
-    private CocoSceneRoleAnimationFlowController mAnimFlowController;
-    private List<CocoSceneRoleAnimFlowClipInfo[]> mCurrAnimFlowInfos;
-    private CocoAnimationFlowRole[] mAnimFlowRoles;
-    private CocoSceneObjectFollow mCameraFollow;
+    private TallenorSceneRoleAnimationFlowController mAnimFlowController;
+    private List<TallenorSceneRoleAnimFlowClipInfo[]> mCurrAnimFlowInfos;
+    private TallenorAnimationFlowRole[] mAnimFlowRoles;
+    private TallenorSceneObjectFollow mCameraFollow;
     private UnityEngine.AI.NavMeshAgent mCharacterRootAgent;
     private bool mCharacterIsWalking;
     private bool mCharacterIsStoping;
     private UIAtlas mNeedMatchedUIAtlas;
-    private CocoUILockSwitchSpriteButtonWithStringID[] mRingButtons;
+    private TallenorUILockSwitchSpriteButtonWithStringID[] mRingButtons;
     private GameUISpriteIDButton mRingNextButton;
     private GameScreenshotCapture mGameScreenshotCapture;
     private bool mIsScreenshotCapturing;
@@ -87,7 +87,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
     private bool mHasWaitingContent;
     private Vector3 mExpectedMovePoint;
 
-    private CocoDressController mDressController;
+    private TallenorDressController mDressController;
 
     private Transform mDanceStarTrans;
 
@@ -204,7 +204,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
     public GameObject doubleClickBtn;
 
     #region Public Properties
-    public override ICocoSceneManagerController MainController
+    public override ITallenorSceneManagerController MainController
     {
         set
         {
@@ -214,11 +214,11 @@ public class GameDanceSceneManager : GameSceneManagerBase
                 // Slot 0 is always the bride and slots 1..mDancerNumber-1 are the bridesmaids
                 // built in InitCharacters. The bride's idle player stays disabled so dance clips
                 // are not overridden, and CleanContent turns it back on.
-                mCharacterAnimPlayers = new CocoRoleIdleAnimationPlayer[mDancerNumber];
-                mCharacterAnimPlayers[0] = mCharacterTrans.GetComponent<CocoRoleIdleAnimationPlayer>();
+                mCharacterAnimPlayers = new TallenorRoleIdleAnimationPlayer[mDancerNumber];
+                mCharacterAnimPlayers[0] = mCharacterTrans.GetComponent<TallenorRoleIdleAnimationPlayer>();
                 if (mCharacterAnimPlayers[0] == null)
                 {
-                    mCharacterAnimPlayers[0] = mCharacterTrans.gameObject.AddComponent<CocoRoleIdleAnimationPlayer>();
+                    mCharacterAnimPlayers[0] = mCharacterTrans.gameObject.AddComponent<TallenorRoleIdleAnimationPlayer>();
                 }
                 mCharacterAnimPlayers[0].enabled = false;
             }
@@ -267,7 +267,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
         base.Init();
         mData = GameData.SharedData;
 
-        mDressController = CocoDressController.SharedController;
+        mDressController = TallenorDressController.SharedController;
         mGameMainController.CopyDressStartPrepared = false;
         Application.LoadLevel(DanceLevelName);
     }
@@ -386,9 +386,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
             // hidden and reset below.
             for (int i = 1; i < 4; i++)
             {
-                if (CocoDressController.SharedController != null)
+                if (TallenorDressController.SharedController != null)
                 {
-                    CocoDressController.SharedController.CleanDressCharacter(mAnimFlowRoles[i].RoleObject.transform);
+                    TallenorDressController.SharedController.CleanDressCharacter(mAnimFlowRoles[i].RoleObject.transform);
                 }
                 Destroy(mAnimFlowRoles[i].RoleObject);
             }
@@ -455,7 +455,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
         }
         // Unloads assets and collects garbage before switching to the empty level, so the dancer
         // clones and clips are released.
-        CocoGlobalDefs.CleanUnusedAssets();
+        TallenorGlobalDefs.CleanUnusedAssets();
         Resources.UnloadUnusedAssets();
         System.GC.Collect();
         base.CleanContent();
@@ -503,12 +503,12 @@ public class GameDanceSceneManager : GameSceneManagerBase
         }
 
         mDanceScoreObj = new GameObject[mDancerNumber];
-        mAnimFlowRoles = new CocoAnimationFlowRole[mDancerNumber];
+        mAnimFlowRoles = new TallenorAnimationFlowRole[mDancerNumber];
         mDanceNameObjects = new GameObject[mDancerNumber];
 
         mCharacterTrans.position = Vector3.zero;
-        mAnimFlowRoles[0] = new CocoAnimationFlowRole(mCharacterTrans.gameObject, mData.CharacterRootBoneName);
-        mDanceNameObjects[0] = CocoGlobalDefs.AddChild(m3DSceneRoot, null, danceNamePrefab);
+        mAnimFlowRoles[0] = new TallenorAnimationFlowRole(mCharacterTrans.gameObject, mData.CharacterRootBoneName);
+        mDanceNameObjects[0] = TallenorGlobalDefs.AddChild(m3DSceneRoot, null, danceNamePrefab);
         mPlayerName[0] = mData.CurrentPlayerDatas(mData.CurrentPlayerType).playerName;
         mDanceNameObjects[0].GetComponentInChildren<UILabel>().text = string.Empty;
         // Sets z to 0.5 so the bride's label sits apart from the bridesmaid labels, which keep the
@@ -535,13 +535,13 @@ public class GameDanceSceneManager : GameSceneManagerBase
             obj.transform.localPosition = new Vector3(tOffsetX, 0f, -0.5f);
             obj.name = "stooge " + i;
 
-            mAnimFlowRoles[i] = new CocoAnimationFlowRole(obj, "stooge");
-            mCharacterAnimPlayers[i] = obj.AddComponent<CocoRoleIdleAnimationPlayer>();
+            mAnimFlowRoles[i] = new TallenorAnimationFlowRole(obj, "stooge");
+            mCharacterAnimPlayers[i] = obj.AddComponent<TallenorRoleIdleAnimationPlayer>();
             mCharacterAnimPlayers[i].enabled = false;
             mCharacterAnimPlayers[i].GetComponent<Animation>().Play("banniang_stay");
 
 
-            mDanceNameObjects[i] = CocoGlobalDefs.AddChild(m3DSceneRoot, null, danceNamePrefab);
+            mDanceNameObjects[i] = TallenorGlobalDefs.AddChild(m3DSceneRoot, null, danceNamePrefab);
             mDanceNameObjects[i].GetComponentInChildren<UILabel>().text = mPlayerName[i];
             mDanceNameObjects[i].transform.localPosition = new Vector3(tOffsetX, mDanceNameObjects[i].transform.localPosition.y, mDanceNameObjects[i].transform.localPosition.z);
         }
@@ -551,8 +551,8 @@ public class GameDanceSceneManager : GameSceneManagerBase
         mLHand = GameObject.Find("doll L Finger4");
         mRHand = GameObject.Find("doll R Finger4");
 
-        mLHandTrail = CocoGlobalDefs.AddChild(mLHand, Resources.Load("TrailBox", typeof(GameObject)) as GameObject);
-        mRHandTrail = CocoGlobalDefs.AddChild(mRHand, Resources.Load("TrailBox", typeof(GameObject)) as GameObject);
+        mLHandTrail = TallenorGlobalDefs.AddChild(mLHand, Resources.Load("TrailBox", typeof(GameObject)) as GameObject);
+        mRHandTrail = TallenorGlobalDefs.AddChild(mRHand, Resources.Load("TrailBox", typeof(GameObject)) as GameObject);
 
         mLHandTrail.SetActive(false);
         mRHandTrail.SetActive(false);
@@ -668,7 +668,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
             mMainCamera.transform.LookAt(tCameraEntranceFocusTrans);
             yield return new WaitForEndOfFrame();
         }
-        if (CocoGlobalDefs.Settings_MusicIsOn)
+        if (TallenorGlobalDefs.Settings_MusicIsOn)
         {
             tCameraEntranceTrans.GetComponent<AudioSource>().Play();
         }
@@ -741,7 +741,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
     void ShowDanceTutorial()
     {
 
-        mDanceTutorialObj = CocoGlobalDefs.AddChild(GameMainController.SharedController.ScreenRootTrans.gameObject, mPopupDanceTutorial);
+        mDanceTutorialObj = TallenorGlobalDefs.AddChild(GameMainController.SharedController.ScreenRootTrans.gameObject, mPopupDanceTutorial);
         iTween.ScaleFrom(mDanceTutorialObj, iTween.Hash(
                                                "scale", Vector3.one * 0.01f,
                                                "time", 1.0f,
@@ -842,7 +842,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
         }
         yield return new WaitForSeconds(0.3f);
         yield return StartCoroutine(mGameMainController.MainScreenMask.FadeMask(Color.clear, 0.5f));
-        if (CocoGlobalDefs.Settings_MusicIsOn)
+        if (TallenorGlobalDefs.Settings_MusicIsOn)
         {
             tCameraCelebrateTrans.GetComponent<AudioSource>().Play();
         }
@@ -919,10 +919,10 @@ public class GameDanceSceneManager : GameSceneManagerBase
 
         mScorePositionObj = GameObject.FindWithTag("DanceScorePos");
 
-        mNo1ScoreTotalObj = CocoGlobalDefs.AddChild(mScorePositionObj, Resources.Load("UI - GameObject - ScoreTotal - NO1", typeof(GameObject)) as GameObject);
+        mNo1ScoreTotalObj = TallenorGlobalDefs.AddChild(mScorePositionObj, Resources.Load("UI - GameObject - ScoreTotal - NO1", typeof(GameObject)) as GameObject);
         // The panel starts at x 1000. Its own animation is expected to bring it into view.
         mNo1ScoreTotalObj.transform.localPosition = new Vector3(1000f, 0f, 0f);
-        if (CocoGlobalDefs.Settings_MusicIsOn)
+        if (TallenorGlobalDefs.Settings_MusicIsOn)
         {
             mNo1ScoreTotalObj.GetComponent<AudioSource>().Play();
         }
@@ -969,7 +969,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
         float tCountScore = 0;
 
         AudioSource tSource = tScoreLabalTotal.transform.GetComponentInChildren<AudioSource>();
-        if (CocoGlobalDefs.Settings_MusicIsOn)
+        if (TallenorGlobalDefs.Settings_MusicIsOn)
         {
             tSource.Play();
         }
@@ -1033,7 +1033,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
         if (mBrideTotalScore > tHighScore)
         {
             tNewHighObj.SetActive(true);
-            if (CocoGlobalDefs.Settings_MusicIsOn)
+            if (TallenorGlobalDefs.Settings_MusicIsOn)
             {
                 tNewHighObj.GetComponent<AudioSource>().Play();
             }
@@ -1130,7 +1130,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
         mCocoScoreLabel.text = mDancerScores[0].ToString();
 
         mDancePositionObj = GameObject.FindWithTag("DanceButtonPos");
-        CocoDanceDataManager tDataManager = new CocoDanceDataManager();
+        TallenorDanceDataManager tDataManager = new TallenorDanceDataManager();
         string tFilePath = System.IO.Path.Combine(Application.streamingAssetsPath, mDanceDataFile);
 
         StartCoroutine(tDataManager.DownloadDanceData(tFilePath, DanceDataDownloadFinished));
@@ -1140,7 +1140,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
     /// A missing file or empty prompt list leaves the scene waiting without dancing. Nothing here
     /// retries.
     /// </summary>
-    void DanceDataDownloadFinished(CocoDanceButtonIndexData pIndexData)
+    void DanceDataDownloadFinished(TallenorDanceButtonIndexData pIndexData)
     {
         if (pIndexData == null)
         {
@@ -1297,9 +1297,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
             {
                 if (mDanceIndexData.AppDatas[mCurDanceBtnIndex].oneButtonClickDatas != null)
                 {
-                    foreach (CocoDanceOneButtonClickData tData in mDanceIndexData.AppDatas[mCurDanceBtnIndex].oneButtonClickDatas)
+                    foreach (TallenorDanceOneButtonClickData tData in mDanceIndexData.AppDatas[mCurDanceBtnIndex].oneButtonClickDatas)
                     {
-                        GameObject tObject = CocoGlobalDefs.AddChild(mDancePositionObj, singleClickBtn);
+                        GameObject tObject = TallenorGlobalDefs.AddChild(mDancePositionObj, singleClickBtn);
                         DanceSceneButtonClick tDanceSceneButtonClick = tObject.GetComponent<DanceSceneButtonClick>();
                         tDanceSceneButtonClick.Init();
                         // While the bride is stumbling, the prompt is created with the click flag
@@ -1307,7 +1307,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
                         tDanceSceneButtonClick.SetButtonPosition(tData, !isAngery);
                         // Prompt sounds are muted one by one when music is off, because each
                         // spawned button carries its own UIPlaySound.
-                        if (!CocoGlobalDefs.Settings_MusicIsOn)
+                        if (!TallenorGlobalDefs.Settings_MusicIsOn)
                         {
                             UIPlaySound[] tButtonSounds = tDanceSceneButtonClick.GetComponentsInChildren<UIPlaySound>();
                             foreach (UIPlaySound tButtonSound in tButtonSounds)
@@ -1320,13 +1320,13 @@ public class GameDanceSceneManager : GameSceneManagerBase
 
                 if (mDanceIndexData.AppDatas[mCurDanceBtnIndex].twoButtonClickDatas != null)
                 {
-                    foreach (CocoDanceTwoButtonClickData tData in mDanceIndexData.AppDatas[mCurDanceBtnIndex].twoButtonClickDatas)
+                    foreach (TallenorDanceTwoButtonClickData tData in mDanceIndexData.AppDatas[mCurDanceBtnIndex].twoButtonClickDatas)
                     {
-                        GameObject tObject = CocoGlobalDefs.AddChild(mDancePositionObj.gameObject, doubleClickBtn);
+                        GameObject tObject = TallenorGlobalDefs.AddChild(mDancePositionObj.gameObject, doubleClickBtn);
                         DanceSceneButtonDoubleClick tDanceSceneButtonDoubleClick = tObject.GetComponent<DanceSceneButtonDoubleClick>();
                         tDanceSceneButtonDoubleClick.init();
                         tDanceSceneButtonDoubleClick.setButtonPosition(tData, !isAngery);
-                        if (!CocoGlobalDefs.Settings_MusicIsOn)
+                        if (!TallenorGlobalDefs.Settings_MusicIsOn)
                         {
                             UIPlaySound[] tButtonSounds = tDanceSceneButtonDoubleClick.GetComponentsInChildren<UIPlaySound>();
                             foreach (UIPlaySound tButtonSound in tButtonSounds)
@@ -1376,7 +1376,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
                     mShowTimeEffects.SetActive(true);
                 }
                 mShowTime.GetComponent<Animation>().Play("Dance_UI_ShowTime_Appear");
-                if (CocoGlobalDefs.Settings_MusicIsOn)
+                if (TallenorGlobalDefs.Settings_MusicIsOn)
                 {
                     mShowTime.GetComponent<AudioSource>().Play();
                 }
@@ -1458,7 +1458,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
                     mShowTimeEffects.SetActive(true);
                 }
                 mShowTime.GetComponent<Animation>().Play("Dance_UI_ShowTime_Appear");
-                if (CocoGlobalDefs.Settings_MusicIsOn)
+                if (TallenorGlobalDefs.Settings_MusicIsOn)
                 {
                     mShowTime.GetComponent<AudioSource>().Play();
                 }
@@ -1498,7 +1498,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
             yield return new WaitForSeconds(0.01f);
         }
 
-        if (CocoGlobalDefs.Settings_MusicIsOn)
+        if (TallenorGlobalDefs.Settings_MusicIsOn)
         {
             mCameraDanceTrans.GetComponent<AudioSource>().Play();
         }
@@ -1766,7 +1766,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
     public override void SwitchSceneSound(bool pEnabled)
     {
         base.SwitchSceneSound(pEnabled);
-        if (mEnvironmentRootObj != null && !CocoGlobalDefs.Settings_MusicIsOn)
+        if (mEnvironmentRootObj != null && !TallenorGlobalDefs.Settings_MusicIsOn)
         {
             AudioSource[] tAudios = mEnvironmentRootObj.GetComponentsInChildren<AudioSource>();
             if (tAudios != null)
@@ -1945,7 +1945,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
                 }
                 else
                 {
-                    StartCoroutine(CocoAdRewardController.SharedController.PlayRewardVideo(delegate(bool pResult)
+                    StartCoroutine(TallenorAdRewardController.SharedController.PlayRewardVideo(delegate(bool pResult)
                         {
                             if (pResult)
                             {
@@ -2053,7 +2053,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
     {
         base.InitSceneGestureTypes();
 
-        mValidGestureTypes |= CocoGestureType.Tap | CocoGestureType.Drag | CocoGestureType.Pinch;
+        mValidGestureTypes |= TallenorGestureType.Tap | TallenorGestureType.Drag | TallenorGestureType.Pinch;
     }
 
     protected override bool AllowSceneTouch
@@ -2147,7 +2147,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 
     void PlayAnimFlowAudio(string pAudioResName, bool pIsLooped = false)
     {
-        if (!CocoGlobalDefs.Settings_MusicIsOn)
+        if (!TallenorGlobalDefs.Settings_MusicIsOn)
         {
             return;
         }
@@ -2221,7 +2221,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 
         mPauseDance.IsOn = !mPaused;
         mGameMainController.PauseBgMusic();
-        mDancePauseObj = CocoGlobalDefs.AddChild(GameMainController.SharedController.ScreenRootTrans.gameObject, mPopupDancePause);
+        mDancePauseObj = TallenorGlobalDefs.AddChild(GameMainController.SharedController.ScreenRootTrans.gameObject, mPopupDancePause);
         mDancePauseObj.transform.localPosition = new Vector3(0f, 0f, -1f);
         iTween.ScaleFrom(mDancePauseObj, iTween.Hash(
                                             "scale", Vector3.one * 0.01f,
@@ -2307,7 +2307,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
             SkinnedMeshRenderer renderer = pair.Value;
             if (renderer != null)
             {
-                CocoDressStyleCategoryItemData itemData = mDressController.GetDressStyleCategoryItemData(renderer.gameObject);
+                TallenorDressStyleCategoryItemData itemData = mDressController.GetDressStyleCategoryItemData(renderer.gameObject);
                 if (itemData != null && itemData.StyleItemInfo.category.Equals(categoryName, System.StringComparison.OrdinalIgnoreCase))
                 {
                     return renderer;

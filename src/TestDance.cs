@@ -92,7 +92,7 @@ public class TestDance : MonoBehaviour
                     foreach (var oneData in daData.oneButtonClickDatas)
                     {
                         var danceSceneButton = mDanceClick.GetComponent<DanceSceneButtonClick>();
-                        danceSceneButton.SetButtonPosition(oneData);
+                        danceSceneButton.SetButtonPosition(oneData, true);
                     }
                 }
 
@@ -102,7 +102,7 @@ public class TestDance : MonoBehaviour
                     foreach (var twoData in daData.twoButtonClickDatas)
                     {
                         var danceSceneButton = mDanceDoubleClick.GetComponent<DanceSceneButtonDoubleClick>();
-                        danceSceneButton.setButtonPosition(twoData);
+                        danceSceneButton.setButtonPosition(twoData, true);
                     }
                 }
             }

@@ -1,0 +1,109 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using TallenorCommon.GlobalCommon;
+
+/// <summary>
+/// The game's store: runs purchases through the plugin manager and reports store events.
+/// </summary>
+public class GameStoreController : MonoBehaviour
+{
+    public enum EventState
+    {
+        Opened,
+        Closed,
+        BuySuccessful,
+        BuyFailed,
+        Restored,
+    }
+
+    static GameStoreController mSharedController;
+
+    public static GameStoreController SharedController
+    {
+        get { return mSharedController; }
+    }
+
+    public event Action<EventState> onStoreEvent;
+    public event Action<string> onStoreProductButtonClickEvent;
+    public event Action<EventState> onStoreProcressButtonClickEvent;
+
+    /// <summary>
+    /// True while a purchase runs.
+    /// </summary>
+    public bool StoreIsProcessing { get; private set; }
+
+    void Awake()
+    {
+        mSharedController = this;
+    }
+
+    void OnDestroy()
+    {
+        if (mSharedController == this)
+        {
+            mSharedController = null;
+        }
+    }
+
+    /// <summary>
+    /// Reports the click of pButtonName (when given), then buys pProductId. Ignored while a
+    /// purchase runs.
+    /// </summary>
+    public void PurchaseProduct(GameStoreProductId pProductId, string pButtonName = null)
+    {
+        if (StoreIsProcessing)
+        {
+            return;
+        }
+        if (pButtonName != null && onStoreProductButtonClickEvent != null)
+        {
+            onStoreProductButtonClickEvent(pButtonName);
+        }
+        StoreIsProcessing = true;
+        StartCoroutine(PurchaseProductProcess(pProductId));
+    }
+
+    IEnumerator PurchaseProductProcess(GameStoreProductId pProductId)
+    {
+        GamePluginManager tPluginManager = GamePluginManager.ShareManager;
+        string tBundleId = tPluginManager.StoreProductBundleIdentifier(pProductId);
+        yield return StartCoroutine(tPluginManager.StoreKitPurchaseProduct(tBundleId));
+
+        StoreIsProcessing = false;
+        RaiseStoreEvent(ProductIsObtained(tBundleId) ? EventState.BuySuccessful : EventState.BuyFailed);
+    }
+
+    bool ProductIsObtained(string pBundleId)
+    {
+        foreach (TallenorStoreProductItemData tItem in GameData.SharedData.StoreProductDatas)
+        {
+            if (tItem.BundleId == pBundleId)
+            {
+                return tItem.IsObtained();
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Closes the store: reports Closed as a button and a store event. A running purchase is
+    /// left to the billing and still reports its result.
+    /// </summary>
+    public void ProcessBackEvent()
+    {
+        if (onStoreProcressButtonClickEvent != null)
+        {
+            onStoreProcressButtonClickEvent(EventState.Closed);
+        }
+        RaiseStoreEvent(EventState.Closed);
+    }
+
+    void RaiseStoreEvent(EventState pState)
+    {
+        if (onStoreEvent != null)
+        {
+            onStoreEvent(pState);
+        }
+    }
+}

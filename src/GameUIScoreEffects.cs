@@ -1,0 +1,51 @@
+using UnityEngine;
+
+/// <summary>
+/// The combo counter: its child label shows the count and its Animation, if any, plays on
+/// each hit. Showing is the object's own active state.
+/// </summary>
+public class GameUIScoreEffects : MonoBehaviour
+{
+    UILabel mCountLabel;
+
+    /// <summary>
+    /// pIndex counts from 0, so the label shows pIndex + 1.
+    /// </summary>
+    public void addScoreEffect(int pIndex)
+    {
+        if (mCountLabel == null)
+        {
+            UILabel[] tLabels = GetComponentsInChildren<UILabel>(true);
+            if (tLabels.Length > 0)
+            {
+                mCountLabel = tLabels[0];
+            }
+        }
+        if (mCountLabel != null)
+        {
+            mCountLabel.text = (pIndex + 1).ToString();
+        }
+
+        Animation tAnim = GetComponent<Animation>();
+        if (tAnim != null)
+        {
+            tAnim.Stop();
+            tAnim.Play();
+        }
+    }
+
+    public void hideEffect()
+    {
+        gameObject.SetActive(false);
+    }
+
+    public void showEffect()
+    {
+        gameObject.SetActive(true);
+    }
+
+    public bool IsEffectShowing()
+    {
+        return gameObject.activeSelf;
+    }
+}
