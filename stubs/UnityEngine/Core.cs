@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
     public enum Space { World = 0, Self = 1 }
 
@@ -20,10 +19,8 @@ namespace UnityEngine
         internal int mInstanceId = sNextId++;
 
         public string name { get { return GetName(); } set { SetName(value); } }
-        public HideFlags hideFlags { get; set; }
         internal virtual string GetName() { return mName; }
         internal virtual void SetName(string pName) { mName = pName; }
-        public int GetInstanceID() { return mInstanceId; }
 
         internal static bool Alive(Object pObj) { return !ReferenceEquals(pObj, null) && !pObj.mDestroyed; }
 
@@ -47,8 +44,6 @@ namespace UnityEngine
             if (Alive(pObj)) EngineHost.sPendingDestroy.Add(new KeyValuePair<Object, float>(pObj, Time.time + pDelay));
         }
         public static void DestroyImmediate(Object pObj) { EngineHost.DestroyNow(pObj); }
-        public static void DestroyImmediate(Object pObj, bool pAllowDestroyingAssets) { EngineHost.DestroyNow(pObj); }
-        public static void DestroyObject(Object pObj) { Destroy(pObj); }
 
         public static void DontDestroyOnLoad(Object pTarget)
         {
@@ -61,21 +56,8 @@ namespace UnityEngine
         {
             return EngineHost.Clone(pOriginal, null, false, pPosition, pRotation);
         }
-        public static Object Instantiate(Object pOriginal, Vector3 pPosition, Quaternion pRotation, Transform pParent)
-        {
-            return EngineHost.Clone(pOriginal, pParent, true, pPosition, pRotation);
-        }
         public static Object Instantiate(Object pOriginal, Transform pParent) { return EngineHost.Clone(pOriginal, pParent, false, null, null); }
-        public static Object Instantiate(Object pOriginal, Transform pParent, bool pWorldPositionStays)
-        {
-            return EngineHost.Clone(pOriginal, pParent, pWorldPositionStays, null, null);
-        }
         public static T Instantiate<T>(T pOriginal) where T : Object { return (T)Instantiate((Object)pOriginal); }
-        public static T Instantiate<T>(T pOriginal, Vector3 pPosition, Quaternion pRotation) where T : Object
-        {
-            return (T)Instantiate((Object)pOriginal, pPosition, pRotation);
-        }
-        public static T Instantiate<T>(T pOriginal, Transform pParent) where T : Object { return (T)Instantiate((Object)pOriginal, pParent); }
 
         internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
         internal virtual void AfterCopy() { }
@@ -125,7 +107,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public string tag { get { return mTag; } set { mTag = value ?? "Untagged"; } }
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public bool activeSelf { get { return mActiveSelf; } }
         public bool activeInHierarchy
         {

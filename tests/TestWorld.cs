@@ -1,0 +1,53 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using TabTale;
+using TallenorCommon.DressOrganization;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the program does, on a fresh engine, as a new process would: the engine is
+/// pointed at Assets/, the placeholder art is registered and the main object is created.
+/// </summary>
+public static class TestWorld
+{
+    /// <summary>
+    /// A first run: the kept record is wiped. pBeforeStart runs just before the main object exists
+    /// (e.g. to set PlayerPrefs or register level objects).
+    /// </summary>
+    public static GameMainController Start(Action pBeforeStart = null)
+    {
+        return Restart(true, pBeforeStart);
+    }
+
+    /// <summary>
+    /// A later run: the kept record (PlayerPrefs) stays unless pWipeRecord.
+    /// </summary>
+    public static GameMainController Restart(bool pWipeRecord, Action pBeforeStart = null)
+    {
+        EngineHost.Quiet = true;
+        EngineHost.Reset(PlaceholderArt.FindAssetsPath());
+        if (pWipeRecord)
+        {
+            PlayerPrefs.DeleteAll();
+        }
+        PSDKMgr.Reset();
+        SetStatic(typeof(GamePluginManager), "mInitialized", false);
+        SetStatic(typeof(GameScoreManager), "mSharedInstance", null);
+        SetStatic(typeof(TallenorDressAssetManager), "mSharedManager", null);
+        PlaceholderArt.RegisterModelItems();
+        if (pBeforeStart != null)
+        {
+            pBeforeStart();
+        }
+        GameMainController tController = new GameObject("Main Controller").AddComponent<GameMainController>();
+        EngineHost.Frame();
+        return tController;
+    }
+
+    private static void SetStatic(Type pType, string pField, object pValue)
+    {
+        pType.GetField(pField, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, pValue);
+    }
+}
