@@ -369,7 +369,7 @@ public class GameData
         StoreProductDatas.Add(new TallenorStoreProductItemData(tPluginManager.StoreProductBundleIdentifier(GameStoreProductId.DressUpMakeUp),
             new GameStoreProductItemContentSceneLimitationData(GameSceneId.DressUp, GameSceneId.MakeUp),
             new GameStoreProductItemContentDressModelPackData(mDressModelPacks)));
-        StoreProductDatas.Add(new TallenorStoreProductItemData(tPluginManager.StoreProductBundleIdentifier(GameStoreProductId.NoAds),
+        StoreProductDatas.Add(new TallenorStoreProductItemData(tPluginManager.StoreProductBundleIdentifierForUserGroup(GameStoreProductId.NoAds, Group, true),
             new GameStoreProductItemContentRemoveAdsData()));
 
         mPurchasedBundleIds = new List<string>(PlayerPrefs.GetString("PurchasedBundleIds", string.Empty).Split(new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries));

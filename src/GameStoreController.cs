@@ -67,7 +67,7 @@ public class GameStoreController : MonoBehaviour
     IEnumerator PurchaseProductProcess(GameStoreProductId pProductId)
     {
         GamePluginManager tPluginManager = GamePluginManager.ShareManager;
-        string tBundleId = tPluginManager.StoreProductBundleIdentifier(pProductId);
+        string tBundleId = tPluginManager.StoreProductBundleIdentifierForUserGroup(pProductId, GameData.SharedData.Group, true);
         yield return StartCoroutine(tPluginManager.StoreKitPurchaseProduct(tBundleId));
 
         StoreIsProcessing = false;

@@ -92,6 +92,7 @@ public class TestDance : MonoBehaviour
                     foreach (var oneData in daData.oneButtonClickDatas)
                     {
                         var danceSceneButton = mDanceClick.GetComponent<DanceSceneButtonClick>();
+                        danceSceneButton.Init();
                         danceSceneButton.SetButtonPosition(oneData, true);
                     }
                 }
@@ -102,6 +103,7 @@ public class TestDance : MonoBehaviour
                     foreach (var twoData in daData.twoButtonClickDatas)
                     {
                         var danceSceneButton = mDanceDoubleClick.GetComponent<DanceSceneButtonDoubleClick>();
+                        danceSceneButton.init();
                         danceSceneButton.setButtonPosition(twoData, true);
                     }
                 }

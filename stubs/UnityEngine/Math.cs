@@ -55,16 +55,10 @@ namespace UnityEngine
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
         public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
-        public float this[int pI]
-        {
-            get { return pI == 0 ? x : pI == 1 ? y : z; }
-            set { if (pI == 0) x = value; else if (pI == 1) y = value; else z = value; }
-        }
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public Vector3 normalized { get { float tM = magnitude; return tM > 1e-5f ? this / tM : zero; } }
         public void Normalize() { this = normalized; }
-        public void Set(float pX, float pY, float pZ) { x = pX; y = pY; z = pZ; }
 
         public static Vector3 Lerp(Vector3 pA, Vector3 pB, float pT) { return pA + (pB - pA) * Mathf.Clamp01(pT); }
         public static float Distance(Vector3 pA, Vector3 pB) { return (pA - pB).magnitude; }
@@ -152,33 +146,16 @@ namespace UnityEngine
 
         public static Quaternion LookRotation(Vector3 pForward) { return LookRotation(pForward, Vector3.up); }
 
-        /// The rotation whose basis is (x, y, z) = (up x forward, forward x x, forward), normalized.
+        /// Yaw and pitch from pForward, then the roll about it that brings the up axis closest to pUp.
         public static Quaternion LookRotation(Vector3 pForward, Vector3 pUp)
         {
-            Vector3 tZ = pForward.normalized;
-            if (tZ.sqrMagnitude < 1e-10f) return identity;
-            Vector3 tX = Vector3.Cross(pUp, tZ);
-            if (tX.sqrMagnitude < 1e-10f) tX = Vector3.Cross(Math.Abs(tZ.y) < 0.9f ? Vector3.up : Vector3.right, tZ);
-            tX = tX.normalized;
-            Vector3 tY = Vector3.Cross(tZ, tX);
-            float tTrace = tX.x + tY.y + tZ.z, tS;
-            if (tTrace > 0f)
-            {
-                tS = (float)Math.Sqrt(tTrace + 1f) * 2f;
-                return Normalize(new Quaternion((tY.z - tZ.y) / tS, (tZ.x - tX.z) / tS, (tX.y - tY.x) / tS, 0.25f * tS));
-            }
-            if (tX.x > tY.y && tX.x > tZ.z)
-            {
-                tS = (float)Math.Sqrt(1f + tX.x - tY.y - tZ.z) * 2f;
-                return Normalize(new Quaternion(0.25f * tS, (tY.x + tX.y) / tS, (tZ.x + tX.z) / tS, (tY.z - tZ.y) / tS));
-            }
-            if (tY.y > tZ.z)
-            {
-                tS = (float)Math.Sqrt(1f + tY.y - tX.x - tZ.z) * 2f;
-                return Normalize(new Quaternion((tY.x + tX.y) / tS, 0.25f * tS, (tZ.y + tY.z) / tS, (tZ.x - tX.z) / tS));
-            }
-            tS = (float)Math.Sqrt(1f + tZ.z - tX.x - tY.y) * 2f;
-            return Normalize(new Quaternion((tZ.x + tX.z) / tS, (tZ.y + tY.z) / tS, 0.25f * tS, (tX.y - tY.x) / tS));
+            Vector3 tF = pForward.normalized;
+            if (tF.sqrMagnitude < 1e-10f) return identity;
+            Quaternion tQ = Euler(-(float)Math.Asin(Mathf.Clamp(tF.y, -1f, 1f)) * Mathf.Rad2Deg, Mathf.Atan2(tF.x, tF.z) * Mathf.Rad2Deg, 0f);
+            Vector3 tUp = tQ * Vector3.up, tWant = pUp - tF * Vector3.Dot(pUp, tF);
+            if (tWant.sqrMagnitude < 1e-10f) return tQ;
+            float tRoll = Mathf.Atan2(Vector3.Dot(Vector3.Cross(tUp, tWant), tF), Vector3.Dot(tUp, tWant)) * Mathf.Rad2Deg;
+            return AngleAxis(tRoll, tF) * tQ;
         }
 
         public static Quaternion operator *(Quaternion pA, Quaternion pB)
@@ -235,6 +212,8 @@ namespace UnityEngine
         public Color(float pR, float pG, float pB, float pA) { r = pR; g = pG; b = pB; a = pA; }
         public Color(float pR, float pG, float pB) : this(pR, pG, pB, 1f) { }
 
+        public float this[int pI] { get { return pI == 0 ? r : pI == 1 ? g : pI == 2 ? b : a; } }
+
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
@@ -262,17 +241,6 @@ namespace UnityEngine
         public override bool Equals(object pOther) { return pOther is Color && GetHashCode() == pOther.GetHashCode(); }
         public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
         public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
-    }
-
-    public struct Color32
-    {
-        public byte r, g, b, a;
-
-        public Color32(byte pR, byte pG, byte pB, byte pA) { r = pR; g = pG; b = pB; a = pA; }
-
-        public static implicit operator Color32(Color pC) { return new Color32(Byte(pC.r), Byte(pC.g), Byte(pC.b), Byte(pC.a)); }
-        public static implicit operator Color(Color32 pC) { return new Color(pC.r / 255f, pC.g / 255f, pC.b / 255f, pC.a / 255f); }
-        private static byte Byte(float pV) { return (byte)Math.Round(Mathf.Clamp01(pV) * 255f); }
     }
 
     public struct Rect
@@ -303,7 +271,6 @@ namespace UnityEngine
 
         public static float Sin(float pF) { return (float)Math.Sin(pF); }
         public static float Cos(float pF) { return (float)Math.Cos(pF); }
-        public static float Tan(float pF) { return (float)Math.Tan(pF); }
         public static float Atan(float pF) { return (float)Math.Atan(pF); }
         public static float Atan2(float pY, float pX) { return (float)Math.Atan2(pY, pX); }
         public static float Sqrt(float pF) { return (float)Math.Sqrt(pF); }
@@ -316,7 +283,6 @@ namespace UnityEngine
         public static int Max(int pA, int pB) { return pA > pB ? pA : pB; }
         public static float Floor(float pF) { return (float)Math.Floor(pF); }
         public static float Ceil(float pF) { return (float)Math.Ceiling(pF); }
-        public static float Round(float pF) { return (float)Math.Round(pF); }
         public static int FloorToInt(float pF) { return (int)Math.Floor(pF); }
         public static int CeilToInt(float pF) { return (int)Math.Ceiling(pF); }
         public static int RoundToInt(float pF) { return (int)Math.Round(pF); }

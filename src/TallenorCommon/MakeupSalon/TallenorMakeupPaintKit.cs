@@ -4,28 +4,29 @@ using System.Collections.Generic;
 namespace TallenorCommon.MakeupSalon
 {
     /// <summary>
-    /// Paints on canvas layers over the target's main texture. The base texture stays untouched; the
-    /// target's material shows a composite of the base and the layers in layer order.
+    /// Paints on canvas layers over the target's main texture. A private copy of the base pixels is kept;
+    /// the composite of the base and the layers in layer order is written into the main texture itself.
     /// </summary>
     public class TallenorMakeupPaintKit
     {
         public TallenorMakeupPaintKit(GameObject pTarget)
         {
             Renderer tRenderer = pTarget != null ? pTarget.GetComponent<Renderer>() : null;
-            if (tRenderer != null)
+            Material tMaterial = tRenderer != null ? tRenderer.material : null;
+            mTexture = tMaterial != null ? tMaterial.mainTexture as Texture2D : null;
+            if (mTexture == null)
             {
-                mMaterial = tRenderer.material;
+                mTexture = new Texture2D(256, 256);
+                mTexture.name = "makeup";
+                if (tMaterial != null)
+                {
+                    tMaterial.mainTexture = mTexture;
+                }
             }
-
-            Texture2D tBase = mMaterial != null ? mMaterial.mainTexture as Texture2D : null;
-            mWidth = tBase != null ? tBase.width : 256;
-            mHeight = tBase != null ? tBase.height : 256;
-            mBase = tBase != null ? tBase.GetPixels() : new Color[mWidth * mHeight];
+            mWidth = mTexture.width;
+            mHeight = mTexture.height;
+            mBase = mTexture.GetPixels();
             mComposite = (Color[])mBase.Clone();
-
-            mCompositeTexture = new Texture2D(mWidth, mHeight);
-            mCompositeTexture.name = tBase != null ? tBase.name : "makeup";
-            ApplyComposite();
 
             SetCurrentCanvasLayer(0);
         }
@@ -202,25 +203,15 @@ namespace TallenorCommon.MakeupSalon
                     mComposite[tIndex] = tColor;
                 }
             }
-            ApplyComposite();
-        }
-
-        void ApplyComposite()
-        {
-            mCompositeTexture.SetPixels(mComposite);
-            mCompositeTexture.Apply();
-            if (mMaterial != null)
-            {
-                mMaterial.mainTexture = mCompositeTexture;
-            }
+            mTexture.SetPixels(mComposite);
+            mTexture.Apply();
         }
 
         SortedDictionary<int, Color[]> mLayers = new SortedDictionary<int, Color[]>();
         Color[] mCurrentLayer;
         Color[] mBase;
         Color[] mComposite;
-        Texture2D mCompositeTexture;
-        Material mMaterial;
+        Texture2D mTexture;
         int mWidth;
         int mHeight;
         bool mInStroke;
