@@ -24,6 +24,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
     private GameSceneManagerBase mCurSceneManager;
     private GameSceneId mNextSceneId;
     private AudioSource mMusicSource;
+    private int mSwitchId;
 
     void Awake()
     {
@@ -126,6 +127,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 
     IEnumerator SwitchScene(GameSceneId pSceneId)
     {
+        int tSwitchId = ++mSwitchId;
         SceneSwitchTransitionFinished = false;
         CurSceneId = pSceneId;
         MainScreenMask.SetColor(Color.white);
@@ -145,7 +147,11 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
         }
 
         yield return StartCoroutine(MainScreenMask.FadeMask(Color.clear, 0.5f));
-        SceneSwitchTransitionFinished = true;
+        // A switch that a later one overtook leaves the flag to it.
+        if (tSwitchId == mSwitchId)
+        {
+            SceneSwitchTransitionFinished = true;
+        }
     }
 
     public bool CopyDressStartPrepared { get; set; }

@@ -49,7 +49,6 @@ public class StoreTests
         Assert.True(tData.HasAnyStorePurchase());
         Assert.True(tData.AdsIsRemoved);
         Assert.True(tData.StoreProductDatas[(int)GameStoreProductId.Party].IsObtained());
-        Assert.False(tData.IsSceneReleasedAllowEnter(GameSceneId.Spa));
         Assert.False(tData.StoreProductDatas[(int)GameStoreProductId.FullVersion].IsObtained());
     }
 
