@@ -137,15 +137,16 @@ public class GameData
     /// <summary>
     /// Index of the groom the player dressed; kept.
     /// </summary>
-    public int CurrentGroomDress { get; private set; }
+    public int CurrentGroomDress
+    {
+        get { return PlayerPrefs.GetInt("CurrentGroomDress", 0); }
+    }
 
-    private static GroomData NewGroom(string pName, string pPrefab, Color pSkinColor)
+    private static GroomData NewGroom(string pPrefab, Color pSkinColor)
     {
         GroomData tGroom = new GroomData();
-        tGroom.name = pName;
         tGroom.groomPerfab = pPrefab;
         tGroom.groomSkinColor = pSkinColor;
-        tGroom.groomObjectTag = "Groom";
         return tGroom;
     }
 
@@ -160,21 +161,12 @@ public class GameData
     public Dictionary<GameSceneId, string> mSceneName;
     public Texture mMakeupTexture;
 
+    /// <summary>
+    /// "Audio/bg_cover_map", or "Audio/bg_" + the dance type's name in lower case.
+    /// </summary>
     public string BgMusicResourceName(GameBgMusicType pType)
     {
-        switch (pType)
-        {
-            case GameBgMusicType.Dance_Entrance:
-                return "Audio/bg_dance_entrance";
-            case GameBgMusicType.Dance_Select:
-                return "Audio/bg_dance_select";
-            case GameBgMusicType.Dance_Music:
-                return "Audio/bg_dance_music";
-            case GameBgMusicType.Dance_Finished:
-                return "Audio/bg_dance_finished";
-            default:
-                return "Audio/bg_cover_map";
-        }
+        return pType == GameBgMusicType.CoverAndMap ? "Audio/bg_cover_map" : "Audio/bg_" + pType.ToString().ToLower();
     }
 
     //===============================================================
@@ -192,7 +184,7 @@ public class GameData
     /// </summary>
     public void PurchaseStoreProduct(string pBundleId, bool pIsPurchasedNew)
     {
-        TallenorStoreProductItemData tProduct = StoreProductDatas.Find(delegate(TallenorStoreProductItemData pData) { return pData.BundleId == pBundleId; });
+        TallenorStoreProductItemData tProduct = StoreProductDatas.Find(tData => tData.BundleId == pBundleId);
         if (tProduct == null)
         {
             Debug.LogWarning("GameData->PurchaseStoreProduct: unknown product " + pBundleId);
@@ -275,22 +267,19 @@ public class GameData
         set { PlayerPrefs.SetInt("SessionNumber", value); }
     }
 
+    private float mSessionStartTime;
+
     /// <summary>
-    /// Seconds played over all sessions.
+    /// Seconds played over all sessions: the kept time plus this session's time since it was kept.
     /// </summary>
     public float GameDuration
     {
-        get { return PlayerPrefs.GetFloat("GameDuration", 0f); }
-        set { PlayerPrefs.SetFloat("GameDuration", value); }
+        get { return PlayerPrefs.GetFloat("GameDuration", 0f) + Time.unscaledTime - mSessionStartTime; }
     }
 
     public void DanceSceneResult(bool pIsPassed)
     {
         PlayerPrefs.SetInt("DanceSceneResult", pIsPassed ? 1 : 0);
-        if (pIsPassed)
-        {
-            PlayerPrefs.SetInt("DancePassedTimes", PlayerPrefs.GetInt("DancePassedTimes", 0) + 1);
-        }
     }
 
     /// <summary>
@@ -301,11 +290,14 @@ public class GameData
         PlayerPrefs.SetString("NextDailyPresentStartTime", System.DateTime.Now.AddDays(1).ToString("o"));
     }
 
+    /// <summary>
+    /// The scenes keep the record's flags in PlayerPrefs as they change them; this adds the time played
+    /// and writes it out.
+    /// </summary>
     public void SaveRecord()
     {
-        PlayerPrefs.SetInt("isFristOpenInvitation", isFristOpenInvitation ? 1 : 0);
-        PlayerPrefs.SetInt("isFristShowTimeEndOpenMiniStore", isFristShowTimeEndOpenMiniStore ? 1 : 0);
-        PlayerPrefs.SetInt("FirstFromCover", FirstFromCover ? 1 : 0);
+        PlayerPrefs.SetFloat("GameDuration", GameDuration);
+        mSessionStartTime = Time.unscaledTime;
         PlayerPrefs.Save();
     }
 
@@ -314,6 +306,7 @@ public class GameData
     /// </summary>
     private void LoadRecord()
     {
+        mSessionStartTime = Time.unscaledTime;
         mPlayerDatas = new Dictionary<GamePlayerTypes, GamePlayerDataModel>();
         mPlayerDatas.Add(GamePlayerTypes.Face1, NewPlayer("Anna", new Color(255f, 224f, 196f), new float[] { 20, 0, 10, 0, 30, 0, 0, 10, 0, 20, 10, 0, 30, 0, 0, 10, 20, 0 }, "dress_001", "hair_001", "shoes_001"));
         mPlayerDatas.Add(GamePlayerTypes.Face2, NewPlayer("Bella", new Color(241f, 194f, 160f), new float[] { 0, 20, 0, 30, 0, 10, 20, 0, 10, 0, 0, 20, 0, 30, 10, 0, 0, 20 }, "dress_002", "hair_002", "shoes_002"));
@@ -321,8 +314,8 @@ public class GameData
         mPlayerDatas.Add(GamePlayerTypes.Face4, NewPlayer("Daisy", new Color(141f, 85f, 54f), new float[] { 0, 40, 0, 20, 40, 0, 30, 0, 0, 30, 0, 40, 20, 0, 0, 30, 0, 40 }, "dress_004", "hair_004", "shoes_004"));
 
         mGroomDatas = new List<GroomData>();
-        mGroomDatas.Add(NewGroom("Groom1", "groom_001", new Color(0.98f, 0.86f, 0.76f)));
-        mGroomDatas.Add(NewGroom("Groom2", "groom_002", new Color(0.80f, 0.60f, 0.45f)));
+        mGroomDatas.Add(NewGroom("groom_001", new Color(0.98f, 0.86f, 0.76f)));
+        mGroomDatas.Add(NewGroom("groom_002", new Color(0.80f, 0.60f, 0.45f)));
 
         mCharacterDanceEntanceAnimDatas = new List<TallenorRoleAnimData>();
         mCharacterDanceEntanceCycleAnimDatas = new List<TallenorRoleAnimData>();
@@ -377,9 +370,7 @@ public class GameData
         InvitationRemainingTimes = PlayerPrefs.GetInt("InvitationRemainingTimes", 0);
         InvitationTimesLimitationIsReleased = PlayerPrefs.GetInt("InvitationTimesLimitationIsReleased", 0) == 1;
         mCurrentPlayerType = (GamePlayerTypes)PlayerPrefs.GetInt("CurrentPlayerType", (int)GamePlayerTypes.Undefined);
-        CurrentGroomDress = PlayerPrefs.GetInt("CurrentGroomDress", 0);
         isFristOpenInvitation = PlayerPrefs.GetInt("isFristOpenInvitation", 1) == 1;
         isFristShowTimeEndOpenMiniStore = PlayerPrefs.GetInt("isFristShowTimeEndOpenMiniStore", 1) == 1;
-        FirstFromCover = PlayerPrefs.GetInt("FirstFromCover", 1) == 1;
     }
 }

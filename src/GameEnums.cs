@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Every scene of the game. The store contents and the scene manager both use these ids.
 /// </summary>
@@ -141,7 +139,6 @@ public enum PopupMessageTypes
 public enum PopupMessagePriority
 {
     Default = 0,
-    High,
 }
 
 public enum OperateMode

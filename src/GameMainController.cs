@@ -11,8 +11,6 @@ using TallenorCommon.SceneManagement;
 /// </summary>
 public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 {
-    public GameSceneId firstSceneId = GameSceneId.Cover;
-
     static GameMainController mSharedController = null;
 
     public static GameMainController SharedController
@@ -71,7 +69,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 
     void Start()
     {
-        EnterGameScene(firstSceneId);
+        EnterGameScene(GameSceneId.Cover);
     }
 
     void Update()
@@ -87,6 +85,9 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
         }
     }
 
+    /// <summary>
+    /// The record is kept when the game goes to the background.
+    /// </summary>
     void OnApplicationPause(bool pPaused)
     {
         if (pPaused)

@@ -21,7 +21,7 @@ public class GameSceneManagerBase : MonoBehaviour
     protected GameStoreController mStoreController;
     protected SceneElementType mOwnedSceneElementTypes;
     protected TallenorGestureType mValidGestureTypes;
-    protected SceneStatus mSceneStatus = SceneStatus.None;
+    protected SceneStatus mSceneStatus;
     protected bool mSceneIsLocking;
 
     private List<GameObject> mDynamicChildObjects = new List<GameObject>();
@@ -46,7 +46,6 @@ public class GameSceneManagerBase : MonoBehaviour
 
     IEnumerator RunScene()
     {
-        mSceneStatus = SceneStatus.SceneInit;
         Init();
         mSceneIsLocking = ShouldLockScene;
 
@@ -133,9 +132,7 @@ public class GameSceneManagerBase : MonoBehaviour
             GameObject tMaskObject = Instantiate(Resources.Load(sceneLockMaskObjectPrefabName)) as GameObject;
             if (tMaskObject != null)
             {
-                GameSceneLockMask tLockMask = tMaskObject.GetComponent<GameSceneLockMask>();
-                tLockMask.OwenerSceneId = SceneId;
-                tLockMask.onSceneLockMaskProcessFinished += OnSceneLockMaskProcessFinished;
+                tMaskObject.GetComponent<GameSceneLockMask>().onSceneLockMaskProcessFinished += OnSceneLockMaskProcessFinished;
             }
         }
         mSceneStatus = SceneStatus.ScenePlay;
@@ -159,15 +156,6 @@ public class GameSceneManagerBase : MonoBehaviour
             return;
         }
         mSceneStatus = SceneStatus.SceneEnd;
-        StartCoroutine(ExitScene());
-    }
-
-    IEnumerator ExitScene()
-    {
-        while (!IsSceneReadyForExit)
-        {
-            yield return null;
-        }
         if ((mOwnedSceneElementTypes & SceneElementType.Content) != 0)
         {
             CleanContent();
@@ -180,6 +168,9 @@ public class GameSceneManagerBase : MonoBehaviour
         mGameMainController.SceneExited(this);
     }
 
+    /// <summary>
+    /// Nothing waits on this: a scene exits at once.
+    /// </summary>
     protected virtual bool IsSceneReadyForExit
     {
         get { return true; }
@@ -207,6 +198,9 @@ public class GameSceneManagerBase : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Leaving the lock mask for the map leaves the scene.
+    /// </summary>
     protected virtual void OnSceneLockMaskProcessFinished(GameButtonId pButtonId)
     {
         if (pButtonId == GameButtonId.Common_Map)
@@ -235,13 +229,11 @@ public class GameSceneManagerBase : MonoBehaviour
         get { return mSceneStatus == SceneStatus.ScenePlay && AllowUITouch; }
     }
 
+    /// <summary>
+    /// Returns true when the click is used up.
+    /// </summary>
     protected virtual bool ProcessButtonClick(IGameUIButtonIdentifier pButton)
     {
-        if (pButton.ButtonId == GameButtonId.Common_Map)
-        {
-            EnterGameScene(GameSceneId.Map);
-            return true;
-        }
         return false;
     }
 
@@ -362,10 +354,6 @@ public class GameSceneManagerBase : MonoBehaviour
 
     protected void CleanUIRootTextures()
     {
-        if (mUiRootTrans == null)
-        {
-            return;
-        }
         foreach (UITexture tTexture in mUiRootTrans.GetComponentsInChildren<UITexture>(true))
         {
             tTexture.mainTexture = null;

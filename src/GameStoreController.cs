@@ -38,14 +38,6 @@ public class GameStoreController : MonoBehaviour
         mSharedController = this;
     }
 
-    void OnDestroy()
-    {
-        if (mSharedController == this)
-        {
-            mSharedController = null;
-        }
-    }
-
     /// <summary>
     /// Reports the click of pButtonName (when given), then buys pProductId. Ignored while a
     /// purchase runs.
@@ -71,19 +63,8 @@ public class GameStoreController : MonoBehaviour
         yield return StartCoroutine(tPluginManager.StoreKitPurchaseProduct(tBundleId));
 
         StoreIsProcessing = false;
-        RaiseStoreEvent(ProductIsObtained(tBundleId) ? EventState.BuySuccessful : EventState.BuyFailed);
-    }
-
-    bool ProductIsObtained(string pBundleId)
-    {
-        foreach (TallenorStoreProductItemData tItem in GameData.SharedData.StoreProductDatas)
-        {
-            if (tItem.BundleId == pBundleId)
-            {
-                return tItem.IsObtained();
-            }
-        }
-        return false;
+        TallenorStoreProductItemData tProduct = GameData.SharedData.StoreProductDatas.Find(tItem => tItem.BundleId == tBundleId);
+        RaiseStoreEvent(tProduct != null && tProduct.IsObtained() ? EventState.BuySuccessful : EventState.BuyFailed);
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using UnityEngine;
 using TallenorCommon.GlobalCommon;
 
 /// <summary>
@@ -47,7 +46,6 @@ public class GameUISwitchSpriteIDButton : TallenorUIWidget<TallenorUISwitchSprit
 
     public bool IsOn
     {
-        get { return mIsOn; }
         set
         {
             mIsOn = value;

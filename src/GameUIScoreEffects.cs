@@ -6,24 +6,15 @@ using UnityEngine;
 /// </summary>
 public class GameUIScoreEffects : MonoBehaviour
 {
-    UILabel mCountLabel;
-
     /// <summary>
     /// pIndex counts from 0, so the label shows pIndex + 1.
     /// </summary>
     public void addScoreEffect(int pIndex)
     {
-        if (mCountLabel == null)
+        UILabel tCountLabel = GetComponentInChildren<UILabel>(true);
+        if (tCountLabel != null)
         {
-            UILabel[] tLabels = GetComponentsInChildren<UILabel>(true);
-            if (tLabels.Length > 0)
-            {
-                mCountLabel = tLabels[0];
-            }
-        }
-        if (mCountLabel != null)
-        {
-            mCountLabel.text = (pIndex + 1).ToString();
+            tCountLabel.text = (pIndex + 1).ToString();
         }
 
         Animation tAnim = GetComponent<Animation>();

@@ -6,7 +6,5 @@ namespace TallenorPlay
     public enum GameAudioClipType
     {
         Default = 0,
-        Voice,
-        Effect,
     }
 }

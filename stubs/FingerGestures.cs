@@ -1,22 +1,13 @@
-// Stand-in for FingerGestures (touch gesture library): the gesture events the host fills and hands to the game.
-using UnityEngine;
+// Stand-in for FingerGestures (touch gesture library): the gesture event types the game's handlers take.
 
-public class Gesture
-{
-    public Vector2 Position { get; set; }
-    public GameObject Selection { get; set; }
-}
-
-public class TapGesture : Gesture
+public class TapGesture
 {
 }
 
-public class DragGesture : Gesture
+public class DragGesture
 {
-    public Vector2 DeltaMove { get; set; }
 }
 
-public class PinchGesture : Gesture
+public class PinchGesture
 {
-    public float Delta { get; set; }
 }

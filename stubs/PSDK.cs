@@ -12,7 +12,6 @@ namespace TabTale.Plugins.PSDK
     public enum BillerErrors
     {
         None,
-        NotAvailable,
     }
 
     public enum PurchaseIAPResultCode
@@ -44,14 +43,12 @@ namespace TabTale.Plugins.PSDK
 
         private readonly Dictionary<string, InAppPurchasableItem> mProducts = new Dictionary<string, InAppPurchasableItem>();
 
-        public bool IsInitialized { get; private set; }
-
         /// <summary>Host side: adds a product to the store catalogue.</summary>
-        public void AddProduct(string pId, decimal pPrice, string pCurrency, string pName = null)
+        public void AddProduct(string pId, decimal pPrice, string pCurrency)
         {
             InAppPurchasableItem tItem = new InAppPurchasableItem();
             tItem.id = pId;
-            tItem.name = pName ?? pId;
+            tItem.name = pId;
             tItem.price = pPrice;
             tItem.currency = pCurrency;
             tItem.localizedPrice = FormatPrice(pPrice, pCurrency);
@@ -60,11 +57,7 @@ namespace TabTale.Plugins.PSDK
 
         public void InitBilling()
         {
-            PsdkEventSystem.Instance.RaiseNextFrame(delegate
-            {
-                IsInitialized = true;
-                PsdkEventSystem.Instance.RaiseBillingInit(BillerErrors.None);
-            });
+            PsdkEventSystem.Instance.RaiseNextFrame(delegate { PsdkEventSystem.Instance.RaiseBillingInit(BillerErrors.None); });
         }
 
         public void PurchaseItem(string pId)
@@ -114,11 +107,8 @@ namespace TabTale.Plugins.PSDK
 
     public class PsdkSocialService
     {
-        public bool IsInitialized { get; private set; }
-
         public void Init()
         {
-            IsInitialized = true;
         }
     }
 }
@@ -178,12 +168,6 @@ namespace TabTale
         {
             onBillingPurchased?.Invoke(pResult);
         }
-
-        /// <summary>Host side: the store reports restored purchases.</summary>
-        public void RaiseBillingPurchaseRestored(bool pSucceeded)
-        {
-            onBillingPurchaseRestored?.Invoke(pSucceeded);
-        }
     }
 
     public class PSDKMgr
@@ -204,8 +188,6 @@ namespace TabTale
         private readonly PsdkBillingService mBilling = new PsdkBillingService();
         private readonly PsdkSocialService mSocial = new PsdkSocialService();
 
-        public bool IsAppReady { get; private set; }
-
         public PsdkBillingService GetBilling()
         {
             return mBilling;
@@ -218,7 +200,6 @@ namespace TabTale
 
         public void AppIsReady()
         {
-            IsAppReady = true;
         }
     }
 }

@@ -16,17 +16,12 @@ namespace Prime31
 
     public class EtceteraEmail
     {
-        public string ToAddress;
         public string Subject;
-        public string Text;
-        public bool IsHTML;
         public string AttachmentFilePath;
     }
 
     public static class EtceteraAndroid
     {
-        public static bool TTSIsInitialized { get; private set; }
-        public static int AlertDialogTheme { get; private set; }
         public static EtceteraAlert ShowingAlert { get; internal set; }
         public static string LastToast { get; private set; }
         public static EtceteraEmail LastEmail { get; private set; }
@@ -35,12 +30,10 @@ namespace Prime31
 
         public static void initTTS()
         {
-            TTSIsInitialized = true;
         }
 
         public static void setAlertDialogTheme(int pTheme)
         {
-            AlertDialogTheme = pTheme;
         }
 
         public static void showAlert(string pTitle, string pMessage, string pPositiveButton)
@@ -66,10 +59,7 @@ namespace Prime31
         public static void showEmailComposer(string pToAddress, string pSubject, string pText, bool pIsHTML, string pAttachmentFilePath)
         {
             EtceteraEmail tEmail = new EtceteraEmail();
-            tEmail.ToAddress = pToAddress;
             tEmail.Subject = pSubject;
-            tEmail.Text = pText;
-            tEmail.IsHTML = pIsHTML;
             tEmail.AttachmentFilePath = pAttachmentFilePath;
             LastEmail = tEmail;
         }

@@ -12,8 +12,6 @@ namespace TallenorCommon.GlobalCommon
     public class TallenorShareRequest
     {
         public string Service;
-        public string ImagePath;
-        public string Content;
     }
 
     public static class TallenorCommonAndroid
@@ -24,7 +22,6 @@ namespace TallenorCommon.GlobalCommon
 
         /// <summary>The share sheet showing, null when none.</summary>
         public static TallenorShareRequest ShowingShare { get; private set; }
-        public static TallenorShareRequest LastShare { get; private set; }
 
         /// <summary>Android locale string of the machine's UI culture, e.g. "zh_CN", "ja_JP", "en_US".</summary>
         public static string GetCurrentLanguage()
@@ -67,10 +64,7 @@ namespace TallenorCommon.GlobalCommon
         {
             TallenorShareRequest tShare = new TallenorShareRequest();
             tShare.Service = pService;
-            tShare.ImagePath = pImagePath;
-            tShare.Content = pContent;
             ShowingShare = tShare;
-            LastShare = tShare;
         }
 
         /// <summary>Host side: the share sheet finishes, succeeded or failed with an error.</summary>
@@ -111,7 +105,6 @@ namespace TallenorCommon.GlobalCommon
         /// <summary>Host side: URL schemes (e.g. "fb") of the apps installed on the device.</summary>
         public static readonly HashSet<string> InstalledAppSchemes = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
-        public static string LastOpenedUrl { get; private set; }
         public static bool LastOpenedOutside { get; private set; }
 
         private static int ScreenLargerSide
@@ -147,7 +140,6 @@ namespace TallenorCommon.GlobalCommon
 
         public static void OpenUrl(string pUrl, bool pOpenOutside)
         {
-            LastOpenedUrl = pUrl;
             LastOpenedOutside = pOpenOutside;
             Application.OpenURL(pUrl);
         }
@@ -164,27 +156,20 @@ namespace TallenorCommon.EmbeddedAdvertising
             get { return mSharedController; }
         }
 
-        /// <summary>The ad configuration url given to InitAd (not fetched).</summary>
-        public string ConfigUrl { get; private set; }
-
         public static void InitAd(string pUrl)
         {
             if (mSharedController == null)
             {
                 mSharedController = new GameObject("App Shelf Icon Controller").AddComponent<TallenorAppShelfIconController>();
             }
-            mSharedController.ConfigUrl = pUrl;
         }
     }
 }
 
 public class TallenorAppsFlyerService
 {
-    public List<KeyValuePair<string, string>> Reports { get; } = new List<KeyValuePair<string, string>>();
-
     public void ReportPurchase(string pPrice, string pCurrency)
     {
-        Reports.Add(new KeyValuePair<string, string>(pPrice, pCurrency));
     }
 }
 
@@ -214,8 +199,6 @@ public class TallenorAdRewardController : MonoBehaviour
     /// <summary>Analytics events recorded: name and a copy of the data.</summary>
     public List<KeyValuePair<string, Dictionary<string, string>>> RecordedEvents { get; } = new List<KeyValuePair<string, Dictionary<string, string>>>();
 
-    public int PlayedAdCount { get; private set; }
-
     public bool IsAdReady()
     {
         return HasReadyAd;
@@ -227,7 +210,6 @@ public class TallenorAdRewardController : MonoBehaviour
         if (tPlayed)
         {
             HasReadyAd = false;
-            PlayedAdCount++;
             yield return null;
         }
         pFinished?.Invoke(tPlayed);

@@ -4,19 +4,18 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// One tween on its GameObject: waits "delay", eases from the start value to the target over "time", lands
-/// exactly on the target and removes itself.
+/// One tween on its GameObject: eases from the start value to the target over "time", lands exactly on the
+/// target and removes itself.
 /// </summary>
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { easeOutCubic, easeOutExpo, linear, easeOutBounce, easeOutBack, easeInOutElastic }
+    public enum EaseType { easeOutCubic, easeOutExpo, easeOutBounce, easeOutBack, easeInOutElastic }
 
     private bool mScale;
     private bool mIsLocal;
     private bool mIgnoreTimeScale;
     private bool mRunning;
     private float mTime;
-    private float mDelay;
     private float mElapsed;
     private EaseType mEase;
     private Vector3 mFrom;
@@ -53,7 +52,6 @@ public class iTween : MonoBehaviour
         tTween.mScale = pScale;
         tTween.mTo = pTo;
         tTween.mTime = pArgs.ContainsKey("time") ? Convert.ToSingle(pArgs["time"]) : 1f;
-        tTween.mDelay = pArgs.ContainsKey("delay") ? Convert.ToSingle(pArgs["delay"]) : 0f;
         tTween.mIsLocal = pArgs["islocal"] is bool tLocal && tLocal;
         tTween.mIgnoreTimeScale = pArgs["ignoretimescale"] is bool tIgnore && tIgnore;
         tTween.mEase = pArgs["easetype"] is EaseType tEase ? tEase : EaseType.easeOutExpo;
@@ -62,10 +60,6 @@ public class iTween : MonoBehaviour
     void Update()
     {
         mElapsed += mIgnoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-        if (mElapsed < mDelay)
-        {
-            return;
-        }
         if (!mRunning)
         {
             mRunning = true;
@@ -78,7 +72,7 @@ public class iTween : MonoBehaviour
             }
             mFrom = mScale ? transform.localScale : mIsLocal ? transform.localPosition : transform.position;
         }
-        float tRatio = mTime > 0f ? Mathf.Clamp01((mElapsed - mDelay) / mTime) : 1f;
+        float tRatio = mTime > 0f ? Mathf.Clamp01(mElapsed / mTime) : 1f;
         Vector3 tValue = tRatio >= 1f ? mTo : mFrom + (mTo - mFrom) * Ease(mEase, tRatio);
         if (mScale)
         {

@@ -139,6 +139,11 @@ public class DanceTests
         EngineHost.PressKey(KeyCode.Escape);
         EngineHost.Frame();
         Assert.Equal(1f, Time.timeScale);
+        EngineHost.Pause(true);
+        Assert.Equal(1f, Time.timeScale);
+        EngineHost.Pause(false);
+        Assert.Equal(0f, Time.timeScale);
+        Click(GameButtonId.Dance_Continue);
 
         UILabel tScore = L("Label - Coco - Score").GetComponent<UILabel>();
         Click(GameButtonId.Dance_TryAgain);

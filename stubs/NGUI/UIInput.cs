@@ -13,9 +13,7 @@ public class UICamera : MonoBehaviour
         public Vector2 pos;
         public Vector2 lastPos;
         public Vector2 delta;
-        public Vector2 totalDelta;
         public GameObject pressed;
-        public GameObject current;
         public bool dragStarted;
     }
 
@@ -29,7 +27,6 @@ public class UICamera : MonoBehaviour
     {
         currentTouch = new MouseOrTouch();
         currentTouch.pos = currentTouch.lastPos = pScreenPos;
-        currentTouch.current = pTarget;
         if (IsHit(pTarget))
         {
             currentTouch.pressed = pTarget;
@@ -46,8 +43,6 @@ public class UICamera : MonoBehaviour
         tTouch.lastPos = tTouch.pos;
         tTouch.pos = pScreenPos;
         tTouch.delta = pScreenPos - tTouch.lastPos;
-        tTouch.totalDelta += tTouch.delta;
-        tTouch.current = pTarget;
         if (tTouch.pressed == null || tTouch.delta == Vector2.zero)
         {
             return;
@@ -70,7 +65,6 @@ public class UICamera : MonoBehaviour
         {
             Drag(pTarget, pScreenPos);
         }
-        tTouch.current = pTarget;
         GameObject tPressed = tTouch.pressed;
         if (tPressed != null)
         {
@@ -135,13 +129,11 @@ public class UIEventListener : MonoBehaviour
     public delegate void BoolDelegate(GameObject go, bool state);
     public delegate void VectorDelegate(GameObject go, Vector2 delta);
 
-    public VoidDelegate onClick;
     public BoolDelegate onPress;
     public VoidDelegate onDragStart;
     public VectorDelegate onDrag;
     public VoidDelegate onDragEnd;
 
-    void OnClick() { if (onClick != null) onClick(gameObject); }
     void OnPress(bool pIsPressed) { if (onPress != null) onPress(gameObject, pIsPressed); }
     void OnDragStart() { if (onDragStart != null) onDragStart(gameObject); }
     void OnDrag(Vector2 pDelta) { if (onDrag != null) onDrag(gameObject, pDelta); }

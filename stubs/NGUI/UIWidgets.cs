@@ -3,20 +3,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of the NGUI widgets: size in UI units, colour, depth.
+/// Base of the NGUI widgets: size in UI units, colour.
 /// </summary>
 public class UIWidget : MonoBehaviour
 {
     public int width = 100;
     public int height = 100;
-    public int depth;
     public Color color = Color.white;
-
-    public float alpha
-    {
-        get { return color.a; }
-        set { color.a = value; }
-    }
 
     public virtual Texture mainTexture
     {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's UnityEngine API: Resources, TextAsset, Texture/Texture2D (PNG via StbImageSharp),
-// Material, Shader, Mesh, renderers, MeshFilter, AudioClip (no renderer; the host drives frames).
+// Material, Shader, Mesh, renderers, AudioClip (no renderer; the host drives frames).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,7 +20,6 @@ namespace UnityEngine
         internal static void ForgetAll() { foreach (Object tO in sCache.Values) tO.mDestroyed = true; sCache.Clear(); }
 
         public static Object Load(string pPath) { return Load(pPath, typeof(Object)); }
-        public static T Load<T>(string pPath) where T : Object { return Load(pPath, typeof(T)) as T; }
         public static Object Load(string pPath, Type pType)
         {
             if (string.IsNullOrEmpty(pPath)) return null;
@@ -76,11 +75,8 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         private readonly byte[] mBytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string pText) { mBytes = Encoding.UTF8.GetBytes(pText ?? ""); }
         internal TextAsset(byte[] pBytes) { mBytes = pBytes; }
         public string text { get { return new UTF8Encoding(false).GetString(mBytes).TrimStart('\uFEFF'); } }
-        public byte[] bytes { get { return (byte[])mBytes.Clone(); } }
         public override string ToString() { return text; }
     }
 
@@ -88,8 +84,8 @@ namespace UnityEngine
     public class Texture : Object
     {
         internal int mWidth, mHeight;
-        public virtual int width { get { return mWidth; } set { mWidth = value; } }
-        public virtual int height { get { return mHeight; } set { mHeight = value; } }
+        public int width { get { return mWidth; } }
+        public int height { get { return mHeight; } }
     }
 
     /// Pixels kept as Color[] with row 0 at the bottom (Unity's order).
@@ -103,9 +99,6 @@ namespace UnityEngine
             mHeight = Math.Max(1, pHeight);
             mPixels = new Color[mWidth * mHeight];
         }
-
-        public override int width { get { return mWidth; } set { } }
-        public override int height { get { return mHeight; } set { } }
 
         internal static Texture2D FromImageFile(byte[] pData)
         {
@@ -145,7 +138,7 @@ namespace UnityEngine
             if (pColors.Length != mPixels.Length) throw new ArgumentException("Array size must be at least width*height");
             Array.Copy(pColors, mPixels, mPixels.Length);
         }
-        public void Apply(bool pUpdateMipmaps = true, bool pMakeNoLongerReadable = false) { }
+        public void Apply() { }
         /// 8-bit RGBA PNG (rows written top first).
         public byte[] EncodeToPNG()
         {
@@ -203,9 +196,8 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Material(Shader pShader) { shader = pShader; }
-        public Material(Material pSource) { mName = pSource.mName; shader = pSource.shader; color = pSource.color; mainTexture = pSource.mainTexture; }
-        public Shader shader { get; set; }
+        public Material(Shader pShader) { }
+        public Material(Material pSource) { mName = pSource.mName; color = pSource.color; mainTexture = pSource.mainTexture; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
     }
@@ -227,28 +219,22 @@ namespace UnityEngine
         private Material[] mMaterials = new Material[0];
         private bool mInstanced;
 
-        public bool enabled { get; set; } = true;
         public Material sharedMaterial
         {
             get { return mMaterials.Length > 0 ? mMaterials[0] : null; }
-            set { sharedMaterials = new[] { value }; }
+            set { mMaterials = new[] { value }; mInstanced = false; }
         }
-        public Material[] sharedMaterials { get { return (Material[])mMaterials.Clone(); } set { mMaterials = (Material[])value.Clone(); mInstanced = false; } }
-        public Material material { get { return mMaterials.Length > 0 ? materials[0] : null; } set { sharedMaterial = value; mInstanced = true; } }
-        public Material[] materials
+        public Material material
         {
             get
             {
                 if (!mInstanced) mMaterials = Array.ConvertAll(mMaterials, pM => pM == null ? null : new Material(pM) { name = pM.name + " (Instance)" });
                 mInstanced = true;
-                return (Material[])mMaterials.Clone();
+                return mMaterials.Length > 0 ? mMaterials[0] : null;
             }
-            set { sharedMaterials = value; mInstanced = true; }
         }
         internal override void AfterCopy() { mInstanced = false; }
     }
-
-    public class MeshRenderer : Renderer { }
 
     public class SkinnedMeshRenderer : Renderer
     {
@@ -257,21 +243,9 @@ namespace UnityEngine
         public Transform rootBone { get; set; }
     }
 
-    public sealed class MeshFilter : Component
-    {
-        public Mesh sharedMesh { get; set; }
-    }
-
     public sealed class AudioClip : Object
     {
         public float length { get; private set; }
-
-        public static AudioClip Create(string pName, int pLengthSamples, int pChannels, int pFrequency, bool pStream)
-        {
-            return new AudioClip { mName = pName, length = (float)pLengthSamples / pFrequency };
-        }
-        /// Host helper: a clip of pLength seconds.
-        public static AudioClip Create(string pName, float pLength) { return Create(pName, (int)Math.Round(pLength * 44100), 1, 44100, false); }
 
         /// Length from a WAV header; other formats load with length 0.
         internal static Object FromFile(string pFile)

@@ -9,7 +9,6 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-    public enum Space { World = 0, Self = 1 }
 
     public class Object
     {
@@ -43,7 +42,6 @@ namespace UnityEngine
         {
             if (Alive(pObj)) EngineHost.sPendingDestroy.Add(new KeyValuePair<Object, float>(pObj, Time.time + pDelay));
         }
-        public static void DestroyImmediate(Object pObj) { EngineHost.DestroyNow(pObj); }
 
         public static void DontDestroyOnLoad(Object pTarget)
         {
@@ -51,12 +49,7 @@ namespace UnityEngine
             if (tGo != null) tGo.transform.root.gameObject.mKeepOnLoad = true;
         }
 
-        public static Object Instantiate(Object pOriginal) { return EngineHost.Clone(pOriginal, null, false, null, null); }
-        public static Object Instantiate(Object pOriginal, Vector3 pPosition, Quaternion pRotation)
-        {
-            return EngineHost.Clone(pOriginal, null, false, pPosition, pRotation);
-        }
-        public static Object Instantiate(Object pOriginal, Transform pParent) { return EngineHost.Clone(pOriginal, pParent, false, null, null); }
+        public static Object Instantiate(Object pOriginal) { return EngineHost.Clone(pOriginal); }
         public static T Instantiate<T>(T pOriginal) where T : Object { return (T)Instantiate((Object)pOriginal); }
 
         internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
@@ -82,22 +75,16 @@ namespace UnityEngine
         internal bool mActiveSelf = true, mAssetRoot, mKeepOnLoad;
         private string mTag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string pName)
         {
             mName = pName;
             mTransform = (Transform)AttachNew(typeof(Transform));
             EngineHost.sObjects.Add(this);
         }
-        public GameObject(string pName, params Type[] pComponents) : this(pName)
-        {
-            foreach (Type tType in pComponents) AddComponent(tType);
-        }
 
         public Transform transform { get { return mTransform; } }
         public GameObject gameObject { get { return this; } }
         public string tag { get { return mTag; } set { mTag = value ?? "Untagged"; } }
-        public int layer { get; set; }
         public bool activeSelf { get { return mActiveSelf; } }
         public bool activeInHierarchy
         {
@@ -184,22 +171,13 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string pMethod) { EngineHost.Send(this, pMethod, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string pMethod, object pValue) { EngineHost.Send(this, pMethod, pValue, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string pMethod, object pValue, SendMessageOptions pOptions) { EngineHost.Send(this, pMethod, pValue, pOptions); }
         public void SendMessage(string pMethod, SendMessageOptions pOptions) { EngineHost.Send(this, pMethod, null, pOptions); }
 
-        /// Active scene objects only; "a/b" is a path from a root object.
+        /// Active scene objects only.
         public static GameObject Find(string pName)
         {
-            string[] tParts = pName.TrimStart('/').Split(new[] { '/' }, 2);
-            foreach (GameObject tGo in EngineHost.SceneObjects())
-            {
-                if (tGo.mName != tParts[0] || !tGo.activeInHierarchy) continue;
-                if (tParts.Length == 1) return tGo;
-                Transform tT = tGo.mTransform.mParent == null ? tGo.mTransform.Find(tParts[1]) : null;
-                if (tT != null && tT.mGameObject.activeInHierarchy) return tT.mGameObject;
-            }
+            foreach (GameObject tGo in EngineHost.SceneObjects()) if (tGo.mName == pName && tGo.activeInHierarchy) return tGo;
             return null;
         }
         public static GameObject FindWithTag(string pTag) { return FindGameObjectWithTag(pTag); }
@@ -223,7 +201,6 @@ namespace UnityEngine
         public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
         internal override string GetName() { return mGameObject == null ? mName : mGameObject.mName; }
         internal override void SetName(string pName) { if (mGameObject == null) mName = pName; else mGameObject.mName = pName; }
-        public bool CompareTag(string pTag) { return mGameObject.CompareTag(pTag); }
 
         internal virtual bool LifecycleEnabled { get { return true; } }
 
@@ -252,16 +229,10 @@ namespace UnityEngine
         internal virtual void EngineFrame(int pPhase) { }
 
         public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
-        public Component GetComponent(Type pType) { return mGameObject.GetComponent(pType); }
         public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool pIncludeInactive = false) { return mGameObject.GetComponentInChildren<T>(pIncludeInactive); }
         public T[] GetComponentsInChildren<T>(bool pIncludeInactive = false) { return mGameObject.GetComponentsInChildren<T>(pIncludeInactive); }
-        public Component[] GetComponentsInChildren(Type pType, bool pIncludeInactive = false) { return mGameObject.GetComponentsInChildren(pType, pIncludeInactive); }
         public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
-        public void SendMessage(string pMethod) { mGameObject.SendMessage(pMethod); }
-        public void SendMessage(string pMethod, object pValue) { mGameObject.SendMessage(pMethod, pValue); }
-        public void SendMessage(string pMethod, object pValue, SendMessageOptions pOptions) { mGameObject.SendMessage(pMethod, pValue, pOptions); }
-        public void SendMessage(string pMethod, SendMessageOptions pOptions) { mGameObject.SendMessage(pMethod, pOptions); }
     }
 
     public class Behaviour : Component
@@ -269,26 +240,25 @@ namespace UnityEngine
         internal bool mEnabled = true;
 
         public bool enabled { get { return mEnabled; } set { if (mEnabled != value) { mEnabled = value; UpdateLiveState(); } } }
-        public bool isActiveAndEnabled { get { return mEnabled && mGameObject != null && mGameObject.activeInHierarchy; } }
         internal override bool LifecycleEnabled { get { return mEnabled; } }
     }
 
     public class MonoBehaviour : Behaviour
     {
-        private static readonly string[] sMessages = { "Awake", "OnEnable", "OnDisable", "Start", "Update", "LateUpdate", "OnGUI", "OnDestroy", "OnApplicationPause" };
+        private static readonly string[] sMessages = { "Awake", "OnEnable", "OnDisable", "Start", "Update", "LateUpdate", "OnGUI", "OnDestroy" };
         private static readonly Dictionary<Type, MethodInfo[]> sLives = new Dictionary<Type, MethodInfo[]>();
         internal readonly List<Coroutine> mCoroutines = new List<Coroutine>();
 
         /// Calls the script's own lifecycle method (found by name on the runtime type, private too) if it has one.
-        internal object Call(int pIndex, params object[] pArgs)
+        internal object Call(int pIndex)
         {
             MethodInfo[] tLife;
             if (!sLives.TryGetValue(GetType(), out tLife))
             {
-                tLife = Array.ConvertAll(sMessages, pName => EngineHost.FindMethod(GetType(), pName, pName == "OnApplicationPause" ? 1 : 0));
+                tLife = Array.ConvertAll(sMessages, pName => EngineHost.FindMethod(GetType(), pName, 0));
                 sLives[GetType()] = tLife;
             }
-            return tLife[pIndex] == null ? null : EngineHost.Invoke(this, tLife[pIndex], pArgs);
+            return tLife[pIndex] == null ? null : EngineHost.Invoke(this, tLife[pIndex], null);
         }
 
         internal override void EngineAwake() { Call(0); }
@@ -304,8 +274,6 @@ namespace UnityEngine
         }
         internal override void EngineFrame(int pPhase) { if (pPhase != 1) Call(pPhase == 0 ? 4 : pPhase == 2 ? 5 : 6); }
 
-        public static void print(object pMessage) { Debug.Log(pMessage); }
-
         /// Runs the first step now; coroutines stop when the GameObject is deactivated or destroyed, not when disabled.
         public Coroutine StartCoroutine(IEnumerator pRoutine)
         {
@@ -320,33 +288,22 @@ namespace UnityEngine
             tC.Step();
             return tC;
         }
-        public void StopCoroutine(Coroutine pRoutine) { if (pRoutine != null) pRoutine.Stop(); }
-        public void StopCoroutine(IEnumerator pRoutine) { mCoroutines.FindAll(pC => pC.mRoot == pRoutine).ForEach(pC => pC.Stop()); }
         public void StopAllCoroutines() { foreach (Coroutine tC in mCoroutines.ToArray()) tC.Stop(); }
-
-        public void Invoke(string pMethod, float pTime) { EngineHost.sInvokes.Add(Tuple.Create(this, pMethod, Time.time + pTime)); }
-        public void CancelInvoke() { EngineHost.sInvokes.RemoveAll(pI => pI.Item1 == this); }
     }
 
-    public class YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForEndOfFrame { }
+    public sealed class WaitForSeconds
     {
         internal float mSeconds;
         public WaitForSeconds(float pSeconds) { mSeconds = pSeconds; }
     }
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-    }
+    public class AsyncOperation { }
 
     /// A running coroutine: a stack of enumerators (a yielded IEnumerator is pushed) and what it waits for.
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal enum WaitKind { Frame, Seconds, EndOfFrame, Routine }
         internal readonly MonoBehaviour mOwner;
-        internal readonly IEnumerator mRoot;
         private readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
         private readonly List<Coroutine> mWaiters = new List<Coroutine>();
         internal WaitKind mWait;
@@ -354,7 +311,7 @@ namespace UnityEngine
         internal float mUntil;
         internal bool mDone;
 
-        internal Coroutine(MonoBehaviour pOwner, IEnumerator pRoutine) { mOwner = pOwner; mRoot = pRoutine; mStack.Push(pRoutine); }
+        internal Coroutine(MonoBehaviour pOwner, IEnumerator pRoutine) { mOwner = pOwner; mStack.Push(pRoutine); }
 
         internal void Step()
         {
@@ -400,14 +357,12 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 mLocalPosition, mLocalScale = Vector3.one;
         internal Quaternion mLocalRotation = Quaternion.identity;
         internal Transform mParent;
         internal readonly List<Transform> mChildren = new List<Transform>();
-
-        protected Transform() { }
 
         public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
         public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = Quaternion.Normalize(value); } }
@@ -432,20 +387,15 @@ namespace UnityEngine
             get { return mParent == null ? mLocalRotation : mParent.rotation * mLocalRotation; }
             set { localRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         /// Product of the scales up the chain, as Unity's lossyScale (exact without skew).
         public Vector3 lossyScale { get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Transform parent { get { return mParent; } set { SetParent(value, true); } }
         public Transform root { get { return mParent == null ? this : mParent.root; } }
         public int childCount { get { return mChildren.Count; } }
         public Transform GetChild(int pIndex) { return mChildren[pIndex]; }
-        public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }
 
-        public void SetParent(Transform pParent) { SetParent(pParent, true); }
         public void SetParent(Transform pParent, bool pWorldPositionStays)
         {
             if (pParent == mParent) return;
@@ -481,13 +431,7 @@ namespace UnityEngine
         public Vector3 TransformPoint(Vector3 pPoint) { return LocalToWorld.Point(pPoint); }
         public Vector3 InverseTransformPoint(Vector3 pPoint) { return LocalToWorld.Inverse().Point(pPoint); }
 
-        public void Rotate(float pX, float pY, float pZ) { Rotate(new Vector3(pX, pY, pZ), Space.Self); }
-        public void Rotate(Vector3 pEulers, Space pRelativeTo = Space.Self)
-        {
-            Quaternion tRot = Quaternion.Euler(pEulers);
-            if (pRelativeTo == Space.Self) localRotation = mLocalRotation * tRot;
-            else rotation = tRot * rotation;
-        }
+        public void Rotate(Vector3 pEulers) { localRotation = mLocalRotation * Quaternion.Euler(pEulers); }
         public void LookAt(Transform pTarget) { LookAt(pTarget.position, Vector3.up); }
         public void LookAt(Vector3 pWorldPosition) { LookAt(pWorldPosition, Vector3.up); }
         public void LookAt(Vector3 pWorldPosition, Vector3 pWorldUp)
@@ -504,39 +448,28 @@ namespace UnityEngine
         internal static readonly List<Component> sComponents = new List<Component>();
         internal static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
         internal static readonly List<KeyValuePair<Object, float>> sPendingDestroy = new List<KeyValuePair<Object, float>>();
-        internal static readonly List<Tuple<MonoBehaviour, string, float>> sInvokes = new List<Tuple<MonoBehaviour, string, float>>();
         internal static int sFrameSerial;
         internal static bool sEndOfFrameDone = true;
         private static readonly Dictionary<string, MethodInfo> sMethodCache = new Dictionary<string, MethodInfo>();
-
-        /// The last exception a script threw into the engine (logged and swallowed, as Unity does).
-        public static Exception LastException;
 
         internal static IEnumerable<GameObject> SceneObjects()
         {
             foreach (GameObject tGo in sObjects.ToArray()) if (!tGo.mDestroyed && !tGo.IsAsset) yield return tGo;
         }
 
-        /// One frame: time, Start, Update, Invoke, coroutines on null/WaitForSeconds, animations, LateUpdate,
+        /// One 1/30 s frame: time, Start, Update, coroutines on null/WaitForSeconds, animations, LateUpdate,
         /// WaitForEndOfFrame coroutines, OnGUI, pending Destroy, frameCount++.
-        public static void Frame(float pDeltaTime = 1f / 30f)
+        public static void Frame()
         {
             sFrameSerial++;
             sEndOfFrameDone = false;
             BeginInputFrame();
-            Time.Advance(pDeltaTime);
+            Time.Advance(1f / 30f);
             foreach (Component tC in sComponents.ToArray())
             {
                 if (!tC.mStarted && tC.mOnEnabled && !tC.mDestroyed) { tC.mStarted = true; tC.EngineStart(); }
             }
             RunPhase(0);
-            foreach (Tuple<MonoBehaviour, string, float> tI in sInvokes.ToArray())
-            {
-                if (Time.time < tI.Item3 || !sInvokes.Remove(tI) || !Object.Alive(tI.Item1)) continue;
-                MethodInfo tM = FindMethod(tI.Item1.GetType(), tI.Item2, 0);
-                if (tM != null) Invoke(tI.Item1, tM, null);
-                else Debug.LogError("Trying to Invoke method: " + tI.Item1.GetType().Name + "." + tI.Item2 + " couldn't be called.");
-            }
             foreach (Coroutine tC in sCoroutines.ToArray())
             {
                 if (tC.mDone || tC.mTargetFrame > sFrameSerial) continue;
@@ -563,15 +496,15 @@ namespace UnityEngine
             sKeysThisFrame.Clear();
         }
 
-        public static void Frames(int pCount, float pDeltaTime = 1f / 30f)
+        public static void Frames(int pCount)
         {
-            for (int tI = 0; tI < pCount; tI++) Frame(pDeltaTime);
+            for (int tI = 0; tI < pCount; tI++) Frame();
         }
 
         /// Runs frames until pDone() holds (checked before each frame); false if pMaxFrames ran out first.
-        public static bool RunUntil(Func<bool> pDone, int pMaxFrames, float pDeltaTime = 1f / 30f)
+        public static bool RunUntil(Func<bool> pDone, int pMaxFrames)
         {
-            for (int tI = 0; tI < pMaxFrames && !pDone(); tI++) Frame(pDeltaTime);
+            for (int tI = 0; tI < pMaxFrames && !pDone(); tI++) Frame();
             return pDone();
         }
 
@@ -580,15 +513,6 @@ namespace UnityEngine
             foreach (Component tC in sComponents.ToArray())
             {
                 if (tC.mOnEnabled && tC.mStarted && !tC.mDestroyed) tC.EngineFrame(pPhase);
-            }
-        }
-
-        /// Delivers OnApplicationPause(pPaused) to the enabled live scripts.
-        public static void Pause(bool pPaused)
-        {
-            foreach (Component tC in sComponents.ToArray())
-            {
-                if (tC is MonoBehaviour && tC.mOnEnabled && !tC.mDestroyed) ((MonoBehaviour)tC).Call(8, pPaused);
             }
         }
 
@@ -636,8 +560,7 @@ namespace UnityEngine
                 if (tM.GetParameters().Length == 1)
                 {
                     Type tType = tM.GetParameters()[0].ParameterType;
-                    object tArg = pEvent == null ? pValue : tType == typeof(AnimationEvent) ? pEvent : tType == typeof(string) ? pEvent.stringParameter
-                        : tType == typeof(float) ? pEvent.floatParameter : tType == typeof(int) ? (object)pEvent.intParameter : null;
+                    object tArg = pEvent == null ? pValue : tType == typeof(AnimationEvent) ? pEvent : null;
                     tArgs = new[] { tArg == null && tType.IsValueType ? Activator.CreateInstance(tType) : tArg };
                 }
                 Invoke(tC, tM, tArgs);
@@ -678,13 +601,12 @@ namespace UnityEngine
             if (pC.mDestroyed) return;
             if (pC.mOnEnabled) { pC.mOnEnabled = false; pC.EngineDisable(); }
             pC.EngineInactive();
-            sInvokes.RemoveAll(pI => pI.Item1 == pC);
             if (pC.mAwoken) pC.EngineDestroy();
             pC.mDestroyed = true;
         }
 
         /// Instantiate: a deep copy of a GameObject hierarchy (of a component's GameObject), or a copy of an asset.
-        internal static Object Clone(Object pOriginal, Transform pParent, bool pWorldStays, Vector3? pPos, Quaternion? pRot)
+        internal static Object Clone(Object pOriginal)
         {
             if (!Object.Alive(pOriginal)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject tSrc = pOriginal as GameObject ?? (pOriginal is Component ? ((Component)pOriginal).mGameObject : null);
@@ -706,16 +628,13 @@ namespace UnityEngine
                 if (tPairs[tI] is Behaviour) ((Behaviour)tPairs[tI + 1]).mEnabled = ((Behaviour)tPairs[tI]).mEnabled;
                 tPairs[tI + 1].AfterCopy();
             }
-            if (pParent != null) tRoot.mTransform.SetParent(pParent, pWorldStays);
-            if (pPos.HasValue) tRoot.mTransform.position = pPos.Value;
-            if (pRot.HasValue) tRoot.mTransform.rotation = pRot.Value;
             Refresh(tRoot);
             return (Object)tMap[pOriginal];
         }
 
         private static GameObject CopyTree(GameObject pSrc, Transform pParent, Dictionary<object, object> pMap, List<Component> pPairs)
         {
-            GameObject tGo = new GameObject(pSrc.mName) { mActiveSelf = pSrc.mActiveSelf, tag = pSrc.tag, layer = pSrc.layer };
+            GameObject tGo = new GameObject(pSrc.mName) { mActiveSelf = pSrc.mActiveSelf, tag = pSrc.tag };
             Transform tT = tGo.mTransform, tS = pSrc.mTransform;
             tT.mLocalPosition = tS.mLocalPosition;
             tT.mLocalRotation = tS.mLocalRotation;

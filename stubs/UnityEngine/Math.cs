@@ -12,31 +12,17 @@ namespace UnityEngine
         public Vector2(float pX, float pY) { x = pX; y = pY; }
 
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-        public static Vector2 one { get { return new Vector2(1f, 1f); } }
-        public static Vector2 up { get { return new Vector2(0f, 1f); } }
-        public static Vector2 right { get { return new Vector2(1f, 0f); } }
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
         public float sqrMagnitude { get { return x * x + y * y; } }
-        public Vector2 normalized { get { return ((Vector3)this).normalized; } }
-
-        public static Vector2 Lerp(Vector2 pA, Vector2 pB, float pT) { return pA + (pB - pA) * Mathf.Clamp01(pT); }
-        public static float Distance(Vector2 pA, Vector2 pB) { return (pA - pB).magnitude; }
-        public static float Dot(Vector2 pA, Vector2 pB) { return pA.x * pB.x + pA.y * pB.y; }
 
         public static Vector2 operator +(Vector2 pA, Vector2 pB) { return new Vector2(pA.x + pB.x, pA.y + pB.y); }
         public static Vector2 operator -(Vector2 pA, Vector2 pB) { return new Vector2(pA.x - pB.x, pA.y - pB.y); }
-        public static Vector2 operator -(Vector2 pA) { return new Vector2(-pA.x, -pA.y); }
         public static Vector2 operator *(Vector2 pA, float pD) { return new Vector2(pA.x * pD, pA.y * pD); }
-        public static Vector2 operator *(float pD, Vector2 pA) { return pA * pD; }
-        public static Vector2 operator /(Vector2 pA, float pD) { return new Vector2(pA.x / pD, pA.y / pD); }
         public static bool operator ==(Vector2 pA, Vector2 pB) { return (pA - pB).sqrMagnitude < 9.99999944E-11f; }
         public static bool operator !=(Vector2 pA, Vector2 pB) { return !(pA == pB); }
         public static implicit operator Vector3(Vector2 pV) { return new Vector3(pV.x, pV.y, 0f); }
-        public static implicit operator Vector2(Vector3 pV) { return new Vector2(pV.x, pV.y); }
 
         public override bool Equals(object pOther) { return pOther is Vector2 && ((Vector3)this).Equals((Vector3)(Vector2)pOther); }
         public override int GetHashCode() { return ((Vector3)this).GetHashCode(); }
-        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y); }
     }
 
     public struct Vector3
@@ -44,21 +30,16 @@ namespace UnityEngine
         public float x, y, z;
 
         public Vector3(float pX, float pY, float pZ) { x = pX; y = pY; z = pZ; }
-        public Vector3(float pX, float pY) { x = pX; y = pY; z = 0f; }
 
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public Vector3 normalized { get { float tM = magnitude; return tM > 1e-5f ? this / tM : zero; } }
-        public void Normalize() { this = normalized; }
 
         public static Vector3 Lerp(Vector3 pA, Vector3 pB, float pT) { return pA + (pB - pA) * Mathf.Clamp01(pT); }
         public static float Distance(Vector3 pA, Vector3 pB) { return (pA - pB).magnitude; }
@@ -144,8 +125,6 @@ namespace UnityEngine
             return tN < 1e-12f ? identity : new Quaternion(pQ.x / tN, pQ.y / tN, pQ.z / tN, pQ.w / tN);
         }
 
-        public static Quaternion LookRotation(Vector3 pForward) { return LookRotation(pForward, Vector3.up); }
-
         /// Yaw and pitch from pForward, then the roll about it that brings the up axis closest to pUp.
         public static Quaternion LookRotation(Vector3 pForward, Vector3 pUp)
         {
@@ -169,12 +148,6 @@ namespace UnityEngine
             Vector3 tU = new Vector3(pQ.x, pQ.y, pQ.z), tT = 2f * Vector3.Cross(tU, pV);
             return pV + pQ.w * tT + Vector3.Cross(tU, tT);
         }
-
-        public static bool operator ==(Quaternion pA, Quaternion pB) { return Dot(pA, pB) > 0.999999f; }
-        public static bool operator !=(Quaternion pA, Quaternion pB) { return !(pA == pB); }
-        public override bool Equals(object pOther) { return pOther is Quaternion && GetHashCode() == pOther.GetHashCode(); }
-        public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
-        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
     }
 
     /// An affine map: basis columns X, Y, Z and translation T (what Transform composes through its parents).
@@ -220,23 +193,12 @@ namespace UnityEngine
         public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
         public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
         public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
-        public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 
         public static Color Lerp(Color pA, Color pB, float pT) { pT = Mathf.Clamp01(pT); return pA + (pB - pA) * pT; }
 
         public static Color operator +(Color pA, Color pB) { return new Color(pA.r + pB.r, pA.g + pB.g, pA.b + pB.b, pA.a + pB.a); }
         public static Color operator -(Color pA, Color pB) { return new Color(pA.r - pB.r, pA.g - pB.g, pA.b - pB.b, pA.a - pB.a); }
-        public static Color operator *(Color pA, Color pB) { return new Color(pA.r * pB.r, pA.g * pB.g, pA.b * pB.b, pA.a * pB.a); }
         public static Color operator *(Color pA, float pB) { return new Color(pA.r * pB, pA.g * pB, pA.b * pB, pA.a * pB); }
-        public static Color operator *(float pB, Color pA) { return pA * pB; }
-        public static Color operator /(Color pA, float pB) { return new Color(pA.r / pB, pA.g / pB, pA.b / pB, pA.a / pB); }
-        public static bool operator ==(Color pA, Color pB)
-        {
-            Color tD = pA - pB;
-            return tD.r * tD.r + tD.g * tD.g + tD.b * tD.b + tD.a * tD.a < 9.99999944E-11f;
-        }
-        public static bool operator !=(Color pA, Color pB) { return !(pA == pB); }
 
         public override bool Equals(object pOther) { return pOther is Color && GetHashCode() == pOther.GetHashCode(); }
         public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
@@ -249,16 +211,7 @@ namespace UnityEngine
 
         public Rect(float pX, float pY, float pWidth, float pHeight) { x = pX; y = pY; width = pWidth; height = pHeight; }
 
-        public float xMin { get { return x; } }
-        public float yMin { get { return y; } }
-        public float xMax { get { return x + width; } }
-        public float yMax { get { return y + height; } }
-        public void Set(float pX, float pY, float pWidth, float pHeight) { x = pX; y = pY; width = pWidth; height = pHeight; }
-        public bool Contains(Vector2 pPoint) { return pPoint.x >= x && pPoint.x < xMax && pPoint.y >= y && pPoint.y < yMax; }
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
-        }
+        public void Set(float pX, float pY, float pWidth, float pHeight) { this = new Rect(pX, pY, pWidth, pHeight); }
     }
 
     public static class Mathf
@@ -267,40 +220,28 @@ namespace UnityEngine
         public const float Infinity = float.PositiveInfinity;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public static readonly float Epsilon = float.Epsilon;
 
         public static float Sin(float pF) { return (float)Math.Sin(pF); }
-        public static float Cos(float pF) { return (float)Math.Cos(pF); }
         public static float Atan(float pF) { return (float)Math.Atan(pF); }
         public static float Atan2(float pY, float pX) { return (float)Math.Atan2(pY, pX); }
         public static float Sqrt(float pF) { return (float)Math.Sqrt(pF); }
         public static float Pow(float pF, float pP) { return (float)Math.Pow(pF, pP); }
         public static float Abs(float pF) { return Math.Abs(pF); }
-        public static int Abs(int pV) { return Math.Abs(pV); }
-        public static float Min(float pA, float pB) { return pA < pB ? pA : pB; }
         public static int Min(int pA, int pB) { return pA < pB ? pA : pB; }
         public static float Max(float pA, float pB) { return pA > pB ? pA : pB; }
         public static int Max(int pA, int pB) { return pA > pB ? pA : pB; }
-        public static float Floor(float pF) { return (float)Math.Floor(pF); }
-        public static float Ceil(float pF) { return (float)Math.Ceiling(pF); }
         public static int FloorToInt(float pF) { return (int)Math.Floor(pF); }
         public static int CeilToInt(float pF) { return (int)Math.Ceiling(pF); }
         public static int RoundToInt(float pF) { return (int)Math.Round(pF); }
         public static float Clamp(float pV, float pMin, float pMax) { return pV < pMin ? pMin : pV > pMax ? pMax : pV; }
         public static int Clamp(int pV, int pMin, int pMax) { return pV < pMin ? pMin : pV > pMax ? pMax : pV; }
         public static float Clamp01(float pV) { return Clamp(pV, 0f, 1f); }
-        public static float Lerp(float pA, float pB, float pT) { return pA + (pB - pA) * Clamp01(pT); }
-        public static bool Approximately(float pA, float pB)
-        {
-            return Math.Abs(pB - pA) < Math.Max(1E-06f * Math.Max(Math.Abs(pA), Math.Abs(pB)), Epsilon * 8f);
-        }
     }
 
     public static class Random
     {
         private static System.Random sRandom = new System.Random();
 
-        public static void InitState(int pSeed) { sRandom = new System.Random(pSeed); }
         /// Max exclusive (min when max <= min).
         public static int Range(int pMin, int pMax) { return pMax <= pMin ? pMin : sRandom.Next(pMin, pMax); }
         /// Both ends inclusive.

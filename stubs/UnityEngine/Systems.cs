@@ -2,7 +2,6 @@
 // Camera, Animation, AudioSource, ParticleSystem, colliders, GUI, Handheld, WebCamTexture, attributes, NavMeshAgent,
 // and the host's settings (no renderer; the host drives frames through EngineHost).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -10,20 +9,13 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-        Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish,
-        Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-    }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
+    public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+    public enum SystemLanguage { Chinese, English, German, Japanese, Korean, Russian }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+    public enum KeyCode { Escape = 27 }
+    public enum WrapMode { Loop = 2 }
+    public enum TextAnchor { MiddleCenter }
+    public enum AndroidActivityIndicatorStyle { Small = 2 }
 
     public static class Time
     {
@@ -35,7 +27,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get { return (float)sUnscaledTime; } }
         public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup { get { return (float)sUnscaledTime; } }
         public static int frameCount { get { return sFrameCount; } }
         public static float timeScale { get { return sTimeScale; } set { sTimeScale = Math.Max(0f, value); } }
 
@@ -55,7 +46,7 @@ namespace UnityEngine
         public static void Log(object pMessage) { if (!EngineHost.Quiet) Console.WriteLine(pMessage == null ? "Null" : pMessage.ToString()); }
         public static void LogWarning(object pMessage) { Console.Error.WriteLine("Warning: " + pMessage); }
         public static void LogError(object pMessage) { Console.Error.WriteLine("Error: " + pMessage); }
-        public static void LogException(Exception pException) { EngineHost.LastException = pException; Console.Error.WriteLine("Exception: " + pException); }
+        public static void LogException(Exception pException) { Console.Error.WriteLine("Exception: " + pException); }
     }
 
     /// Kept as JSON ({key: "i:5" | "f:1.5" | "s:text"}) in PlayerPrefs.json in Application.persistentDataPath, written on
@@ -92,7 +83,6 @@ namespace UnityEngine
         public static void SetFloat(string pKey, float pValue) { Set(pKey, 'f', pValue.ToString("R", CultureInfo.InvariantCulture)); }
         public static void SetString(string pKey, string pValue) { Set(pKey, 's', pValue ?? ""); }
         public static bool HasKey(string pKey) { return Values.ContainsKey(pKey); }
-        public static void DeleteKey(string pKey) { if (Values.Remove(pKey)) Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
@@ -106,7 +96,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return EngineHost.Platform; } }
         public static SystemLanguage systemLanguage { get { return EngineHost.SystemLanguage; } }
         public static NetworkReachability internetReachability { get { return EngineHost.InternetReachability; } }
-        public static string loadedLevelName { get; internal set; } = "";
 
         /// Drops every scene object not kept with DontDestroyOnLoad, then lets the host build the level.
         public static void LoadLevel(string pName)
@@ -115,7 +104,6 @@ namespace UnityEngine
             {
                 if (tGo.mTransform.mParent == null && !tGo.mKeepOnLoad) EngineHost.DestroyNow(tGo);
             }
-            loadedLevelName = pName;
             EngineHost.RaiseLevelLoading(pName);
         }
         public static void OpenURL(string pUrl) { EngineHost.LastOpenedUrl = pUrl; }
@@ -136,12 +124,10 @@ namespace UnityEngine
         public static int height { get { return EngineHost.sScreenHeight; } }
     }
 
-    /// A key pressed with EngineHost.PressKey is down and up during the next frame.
+    /// A key pressed with EngineHost.PressKey is up during the next frame.
     public static class Input
     {
         public static bool GetKeyUp(KeyCode pKey) { return EngineHost.sKeysThisFrame.Contains(pKey); }
-        public static bool GetKeyDown(KeyCode pKey) { return EngineHost.sKeysThisFrame.Contains(pKey); }
-        public static bool GetKey(KeyCode pKey) { return EngineHost.sKeysThisFrame.Contains(pKey); }
     }
 
     public static class SystemInfo
@@ -156,17 +142,12 @@ namespace UnityEngine
         private Vector3 mDirection;
         public Ray(Vector3 pOrigin, Vector3 pDirection) { origin = pOrigin; mDirection = pDirection.normalized; }
         public Vector3 origin { get; set; }
-        public Vector3 direction { get { return mDirection; } set { mDirection = value.normalized; } }
-        public Vector3 GetPoint(float pDistance) { return origin + mDirection * pDistance; }
+        public Vector3 direction { get { return mDirection; } }
     }
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
         public Vector2 textureCoord { get; set; }
-        public Collider collider { get; set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     /// Projection from the camera's transform (its forward is +z) and the Screen size; screen z is the distance in front.
@@ -218,9 +199,6 @@ namespace UnityEngine
     {
         public float time { get; set; }
         public string functionName { get; set; }
-        public string stringParameter { get; set; }
-        public float floatParameter { get; set; }
-        public int intParameter { get; set; }
     }
 
     /// Art clips are not loaded: the host makes clips with a name, a length and events.
@@ -229,12 +207,6 @@ namespace UnityEngine
         internal readonly List<AnimationEvent> mEvents = new List<AnimationEvent>();
 
         public float length { get; set; }
-        public WrapMode wrapMode { get; set; }
-        public AnimationEvent[] events
-        {
-            get { return mEvents.ToArray(); }
-            set { mEvents.Clear(); foreach (AnimationEvent tE in value) AddEvent(tE); }
-        }
         public void AddEvent(AnimationEvent pEvent) { mEvents.Add(pEvent); mEvents.Sort((pA, pB) => pA.time.CompareTo(pB.time)); }
     }
 
@@ -245,18 +217,15 @@ namespace UnityEngine
         internal bool mPlaying;
 
         public string name { get; set; }
-        public AnimationClip clip { get { return mClip; } }
         public float time { get; set; }
         public float speed { get; set; } = 1f;
-        public WrapMode wrapMode { get; set; }
-        public bool enabled { get { return mPlaying; } set { mPlaying = value; } }
         public float length { get { return mClip == null ? 0f : mClip.length; } }
         public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
     }
 
     /// Legacy animation: playing states advance on scaled time times their speed; clip events are sent with SendMessage
     /// as playback passes their time; clips that do not loop stop at their end.
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed class Animation : Behaviour
     {
         private List<AnimationState> mStates = new List<AnimationState>();
 
@@ -265,13 +234,11 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
 
         public AnimationState this[string pName] { get { return mStates.Find(pS => pS.name == pName); } }
-        public IEnumerator GetEnumerator() { return mStates.ToArray().GetEnumerator(); }
-        public int GetClipCount() { return mStates.Count; }
         public AnimationClip GetClip(string pName) { AnimationState tS = this[pName]; return tS == null ? null : tS.mClip; }
         public void AddClip(AnimationClip pClip, string pName)
         {
             mStates.RemoveAll(pS => pS.name == pName);
-            mStates.Add(new AnimationState { name = pName, mClip = pClip, wrapMode = pClip.wrapMode });
+            mStates.Add(new AnimationState { name = pName, mClip = pClip });
         }
 
         public bool isPlaying { get { return mStates.Exists(pS => pS.mPlaying); } }
@@ -282,7 +249,7 @@ namespace UnityEngine
             if (this[clip.name] == null) AddClip(clip, clip.name);
             return Play(clip.name);
         }
-        public bool Play(string pName, PlayMode pMode = PlayMode.StopSameLayer)
+        public bool Play(string pName)
         {
             AnimationState tS = this[pName];
             if (tS == null)
@@ -296,9 +263,7 @@ namespace UnityEngine
             if (tS.time == 0f) FireEvents(tS, -1f, 0f);
             return true;
         }
-        public void CrossFade(string pName, float pFadeLength = 0.3f) { Play(pName); }
         public void Stop() { foreach (AnimationState tS in mStates) { tS.mPlaying = false; tS.time = 0f; } }
-        public void Stop(string pName) { AnimationState tS = this[pName]; if (tS != null) { tS.mPlaying = false; tS.time = 0f; } }
 
         internal override void EngineEnable() { EngineStart(); }
         internal override void EngineStart() { if (playAutomatically && clip != null && !isPlaying) Play(); }
@@ -310,8 +275,7 @@ namespace UnityEngine
             {
                 if (!tS.mPlaying || mDestroyed) continue;
                 float tLength = tS.length, tFrom = tS.time, tTo = tFrom + Time.deltaTime * tS.speed;
-                WrapMode tWrap = tS.wrapMode != WrapMode.Default ? tS.wrapMode : wrapMode;
-                if ((tWrap == WrapMode.Loop || tWrap == WrapMode.PingPong) && tLength > 0f)
+                if (wrapMode == WrapMode.Loop && tLength > 0f)
                 {
                     for (; tTo > tLength && tS.mPlaying; tFrom = -1f, tTo -= tLength) FireEvents(tS, tFrom, tLength);
                     tS.time = tTo;
@@ -320,7 +284,7 @@ namespace UnityEngine
                 }
                 tS.time = Math.Min(tTo, tLength);
                 FireEvents(tS, tFrom, tS.time);
-                if (tTo >= tLength && tWrap != WrapMode.ClampForever && tS.mPlaying) { tS.mPlaying = false; tS.time = 0f; }
+                if (tTo >= tLength && tS.mPlaying) { tS.mPlaying = false; tS.time = 0f; }
             }
         }
 
@@ -336,11 +300,11 @@ namespace UnityEngine
 
         internal override void AfterCopy()
         {
-            mStates = mStates.ConvertAll(pS => new AnimationState { name = pS.name, mClip = pS.mClip, wrapMode = pS.wrapMode, speed = pS.speed });
+            mStates = mStates.ConvertAll(pS => new AnimationState { name = pS.name, mClip = pS.mClip, speed = pS.speed });
         }
     }
 
-    /// isPlaying while the clip's length at its pitch has not passed (scaled time); a looping clip stays playing.
+    /// isPlaying while the clip's length has not passed (scaled time); a looping clip stays playing.
     public sealed class AudioSource : Behaviour
     {
         private bool mPlaying, mPaused;
@@ -348,19 +312,14 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool isPlaying { get { return mPlaying && !mPaused && clip != null && (loop || (Time.time - mStart) * Math.Abs(pitch) < clip.length); } }
-        /// The last clip given to PlayOneShot (for tests).
-        public AudioClip lastOneShot { get; private set; }
+        public bool isPlaying { get { return mPlaying && !mPaused && clip != null && (loop || Time.time - mStart < clip.length); } }
 
         public void Play() { mPlaying = clip != null; mPaused = false; mStart = Time.time; }
         public void Stop() { mPlaying = mPaused = false; }
         public void Pause() { if (isPlaying) { mPaused = true; mPausedAt = Time.time; } }
         public void UnPause() { if (mPaused) { mPaused = false; mStart += Time.time - mPausedAt; } }
-        public void PlayOneShot(AudioClip pClip, float pVolumeScale = 1f) { lastOneShot = pClip; }
+        public void PlayOneShot(AudioClip pClip) { }
 
         internal override void EngineAwake() { if (playOnAwake && enabled) Play(); }
         internal override void AfterCopy() { mPlaying = mPaused = false; }
@@ -368,9 +327,8 @@ namespace UnityEngine
 
     public sealed class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class Collider : Component
@@ -381,7 +339,6 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 size { get; set; } = Vector3.one;
-        public Vector3 center { get; set; }
     }
 
     public class MeshCollider : Collider
@@ -408,7 +365,7 @@ namespace UnityEngine
                 pMaxDistance = tT;
                 tFound = true;
                 Vector2 tTex = tUv.Length != tV.Length ? Vector2.zero : tUv[tTris[tI]] * (1f - tU - tW) + tUv[tTris[tI + 1]] * tU + tUv[tTris[tI + 2]] * tW;
-                pHit = new RaycastHit { point = pRay.GetPoint(tT), distance = tT, textureCoord = tTex, collider = this };
+                pHit = new RaycastHit { textureCoord = tTex };
             }
             return tFound;
         }
@@ -433,28 +390,26 @@ namespace UnityEngine
         private static GUISkin sSkin;
         public static Color color { get; set; } = Color.white;
         public static GUISkin skin { get { return sSkin ?? (sSkin = new GUISkin()); } }
-        public static void Label(Rect pRect, string pText) { EngineHost.GuiLabels.Add(pText); }
         public static void Label(Rect pRect, string pText, GUIStyle pStyle) { EngineHost.GuiLabels.Add(pText); }
         public static void DrawTexture(Rect pRect, Texture pTexture) { EngineHost.GuiTextures.Add(pTexture); }
     }
 
     public static class Handheld
     {
-        public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle pStyle) { EngineHost.ActivityIndicatorStyle = pStyle; }
+        public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle pStyle) { }
         public static void StartActivityIndicator() { EngineHost.ActivityIndicatorShowing = true; }
         public static void StopActivityIndicator() { EngineHost.ActivityIndicatorShowing = false; }
     }
 
     public struct WebCamDevice
     {
-        public WebCamDevice(string pName, bool pIsFrontFacing) { name = pName; isFrontFacing = pIsFrontFacing; }
-        public string name { get; private set; }
-        public bool isFrontFacing { get; private set; }
+        public string name { get; }
+        public bool isFrontFacing { get; }
     }
 
     public sealed class WebCamTexture : Texture
     {
-        public static WebCamDevice[] devices { get { return EngineHost.WebCamDevices.ToArray(); } }
+        public static WebCamDevice[] devices { get { return new WebCamDevice[0]; } }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -465,8 +420,6 @@ namespace UnityEngine
         public Type m_Type0;
         public RequireComponent(Type pType) { m_Type0 = pType; }
     }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 
     /// The host's side of the engine: reset, settings, resources, assets, keys (the frame loop is in Core.cs).
     public static partial class EngineHost
@@ -486,10 +439,8 @@ namespace UnityEngine
         public static NetworkReachability InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string LastOpenedUrl;
         public static bool ActivityIndicatorShowing;
-        public static AndroidActivityIndicatorStyle ActivityIndicatorStyle = AndroidActivityIndicatorStyle.DontShow;
         public static readonly List<string> GuiLabels = new List<string>();
         public static readonly List<Texture> GuiTextures = new List<Texture>();
-        public static readonly List<WebCamDevice> WebCamDevices = new List<WebCamDevice>();
         public static event Action<string> LevelLoading;
 
         /// Forgets every object, asset, coroutine, registered resource and LevelLoading handler; time back to 0;
@@ -500,15 +451,13 @@ namespace UnityEngine
             foreach (Object tO in sResources.Values) tO.mDestroyed = true;
             sCoroutines.ForEach(pC => pC.mDone = true);
             Resources.ForgetAll();
-            sObjects.Clear(); sComponents.Clear(); sCoroutines.Clear(); sPendingDestroy.Clear(); sInvokes.Clear(); sResources.Clear();
+            sObjects.Clear(); sComponents.Clear(); sCoroutines.Clear(); sPendingDestroy.Clear(); sResources.Clear();
             sKeysPending.Clear(); sKeysThisFrame.Clear(); GuiLabels.Clear(); GuiTextures.Clear();
             sFrameSerial = 0;
             sEndOfFrameDone = true;
             LevelLoading = null;
             LastOpenedUrl = null;
-            LastException = null;
             ActivityIndicatorShowing = false;
-            Application.loadedLevelName = "";
             Time.Reset();
             Application.sDataPath = pAssetsPath.TrimEnd('/', '\\');
             PlayerPrefs.Load();
@@ -516,8 +465,14 @@ namespace UnityEngine
 
         public static void SetScreen(int pWidth, int pHeight) { sScreenWidth = pWidth; sScreenHeight = pHeight; }
 
-        /// Input.GetKeyUp(pKey) (and GetKeyDown/GetKey) are true during the next Frame only.
+        /// Input.GetKeyUp(pKey) is true during the next Frame only.
         public static void PressKey(KeyCode pKey) { sKeysPending.Add(pKey); }
+
+        /// The app goes to (true) or comes back from (false) the background: OnApplicationPause to every scene object.
+        public static void Pause(bool pPaused)
+        {
+            foreach (GameObject tGo in SceneObjects()) Send(tGo, "OnApplicationPause", pPaused, SendMessageOptions.DontRequireReceiver);
+        }
 
         internal static void BeginInputFrame()
         {

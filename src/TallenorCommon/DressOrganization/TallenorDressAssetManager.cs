@@ -36,7 +36,6 @@ namespace TallenorCommon.DressOrganization
                     return tManager;
                 }
                 XmlDocument tDoc = new XmlDocument();
-                tDoc.XmlResolver = null;
                 tDoc.LoadXml(tText.text);
                 foreach (XmlNode tNode in tDoc.SelectNodes("/dress_catalogue/categories/category"))
                 {
@@ -85,10 +84,9 @@ namespace TallenorCommon.DressOrganization
         /// </summary>
         public void UnlockDressModelPack(string[] pPacks, bool pIsPurchasedNew)
         {
-            foreach (string tPack in pPacks ?? new string[0])
+            foreach (string tPack in pPacks)
             {
                 PlayerPrefs.SetInt(UnlockedPackKeyPrefix + tPack, 1);
-                Debug.Log("dress model pack unlocked (" + (pIsPurchasedNew ? "purchased" : "restored") + "): " + tPack);
             }
             PlayerPrefs.Save();
         }

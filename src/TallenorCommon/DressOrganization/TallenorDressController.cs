@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace TallenorCommon.DressOrganization
 {
     /// <summary>
-    /// Dresses a target character with catalogue style items: items are prepared (art loaded), then put
-    /// on under the character, one per category. What is dressed is kept per character.
+    /// Dresses a target character with catalogue style items: items are prepared, then put on (their
+    /// art loaded) under the character, one per category. What is dressed is kept per character.
     /// </summary>
     public class TallenorDressController : MonoBehaviour
     {
@@ -22,7 +22,6 @@ namespace TallenorCommon.DressOrganization
         private Dictionary<Transform, Dictionary<string, SkinnedMeshRenderer>> mCharacterRenderers = new Dictionary<Transform, Dictionary<string, SkinnedMeshRenderer>>();
         private Dictionary<GameObject, TallenorDressStyleCategoryItemData> mDressedItemDatas = new Dictionary<GameObject, TallenorDressStyleCategoryItemData>();
         private Dictionary<string, TallenorDressStyleCategoryItemData> mWillAddedItems = new Dictionary<string, TallenorDressStyleCategoryItemData>();
-        private Dictionary<string, GameObject> mWillAddedItemArts = new Dictionary<string, GameObject>();
 
         public static TallenorDressController SharedController
         {
@@ -41,7 +40,6 @@ namespace TallenorCommon.DressOrganization
         {
             mCharacter = pCharacter;
             mWillAddedItems.Clear();
-            mWillAddedItemArts.Clear();
             mBones.Clear();
             mRootBone = FindBone(pCharacter, pRootBoneName);
             CollectBones(mRootBone);
@@ -56,7 +54,7 @@ namespace TallenorCommon.DressOrganization
                 List<TallenorDressStyleCategoryItemData> tItems = tManager.CategoryStyleItems(tCategory.name, false);
                 if (tCategory.isBasic && CurrStyleItemData(tCategory.name) == null && tItems.Count > 0)
                 {
-                    PrepareStyleItem(tItems[0]);
+                    mWillAddedItems[tCategory.name] = tItems[0];
                 }
             }
             UpdateStyleItems(false, false, false);
@@ -88,12 +86,12 @@ namespace TallenorCommon.DressOrganization
                     Debug.LogWarning("unknown dress style item: " + tPair.Key + " = " + tPair.Value);
                     continue;
                 }
-                PrepareStyleItem(tItem);
+                mWillAddedItems[tPair.Key] = tItem;
             }
         }
 
         /// <summary>
-        /// Prepares a random unlocked item per random category, skipping dressed categories if asked.
+        /// Prepares a random unlocked item per random category.
         /// </summary>
         public void PrepareRandomStyleItems(bool pSkipDressedCategories)
         {
@@ -101,40 +99,25 @@ namespace TallenorCommon.DressOrganization
             foreach (TallenorDressCategoryInfo tCategory in tManager.mCategories)
             {
                 List<TallenorDressStyleCategoryItemData> tItems = tManager.CategoryStyleItems(tCategory.name, true);
-                if (tCategory.isRandom && tItems.Count > 0 && !(pSkipDressedCategories && CurrStyleItemData(tCategory.name) != null))
+                if (tCategory.isRandom && tItems.Count > 0)
                 {
-                    PrepareStyleItem(tItems[Random.Range(0, tItems.Count)]);
+                    mWillAddedItems[tCategory.name] = tItems[Random.Range(0, tItems.Count)];
                 }
             }
         }
 
         /// <summary>
-        /// Loads the model item's art, a prefab the host registers under the model item name.
-        /// </summary>
-        private void PrepareStyleItem(TallenorDressStyleCategoryItemData pItem)
-        {
-            string tModelItem = pItem.linkedModelItemInfo.name;
-            GameObject tArt = Resources.Load(tModelItem, typeof(GameObject)) as GameObject;
-            if (tArt == null)
-            {
-                Debug.LogWarning("dress model art not found, item skipped: " + tModelItem);
-            }
-            mWillAddedItems[pItem.StyleItemInfo.category] = pItem;
-            mWillAddedItemArts[pItem.StyleItemInfo.category] = tArt;
-        }
-
-        /// <summary>
-        /// True when the art of every prepared item is loaded (missing art counts: it is skipped).
+        /// Art loads when an item is put on, so prepared items are always ready.
         /// </summary>
         public bool AllWillAddedStyleItemsIsReady
         {
-            get { return new List<string>(mWillAddedItems.Keys).TrueForAll(mWillAddedItemArts.ContainsKey); }
+            get { return true; }
         }
 
         /// <summary>
         /// Puts the prepared items on the target, each replacing its category's item.
-        /// pTakeOffUnprepared: non-basic items not prepared come off too; pShowAllItems: hidden dressed
-        /// items are shown again; pUnloadUnusedAssets: art no longer used is freed afterwards.
+        /// pShowAllItems: hidden dressed items are shown again; pUnloadUnusedAssets: art no longer used
+        /// is freed afterwards.
         /// </summary>
         public void UpdateStyleItems(bool pTakeOffUnprepared, bool pShowAllItems, bool pUnloadUnusedAssets)
         {
@@ -143,19 +126,11 @@ namespace TallenorCommon.DressOrganization
                 Debug.LogWarning("no dress character");
                 return;
             }
-            foreach (TallenorDressCategoryInfo tCategory in TallenorDressAssetManager.SharedManager.mCategories)
+            foreach (TallenorDressStyleCategoryItemData tItem in mWillAddedItems.Values)
             {
-                if (pTakeOffUnprepared && !tCategory.isBasic && !mWillAddedItems.ContainsKey(tCategory.name))
-                {
-                    TakeOffStyleItem(tCategory.name);
-                }
-            }
-            foreach (KeyValuePair<string, TallenorDressStyleCategoryItemData> tPair in mWillAddedItems)
-            {
-                PutOnStyleItem(tPair.Value, mWillAddedItemArts[tPair.Key]);
+                PutOnStyleItem(tItem);
             }
             mWillAddedItems.Clear();
-            mWillAddedItemArts.Clear();
             foreach (SkinnedMeshRenderer tRenderer in mDressedSytleItemLinkedRenderers.Values)
             {
                 if (pShowAllItems && tRenderer != null)
@@ -170,15 +145,18 @@ namespace TallenorCommon.DressOrganization
         }
 
         /// <summary>
-        /// Instantiates the art under the character; its renderer is named after the model item (which
-        /// holds the category) and gets a texture named after the style item, bound to the character's bones.
+        /// Instantiates the art (a prefab the host registers under the model item name) under the
+        /// character; its renderer is named after the model item (which holds the category) and gets a
+        /// texture named after the style item, bound to the character's bones. Missing art skips the item.
         /// </summary>
-        private void PutOnStyleItem(TallenorDressStyleCategoryItemData pItem, GameObject pArt)
+        private void PutOnStyleItem(TallenorDressStyleCategoryItemData pItem)
         {
             string tCategory = pItem.StyleItemInfo.category;
             string tModelItem = pItem.linkedModelItemInfo.name;
-            if (pArt == null)
+            GameObject tArt = Resources.Load(tModelItem, typeof(GameObject)) as GameObject;
+            if (tArt == null)
             {
+                Debug.LogWarning("dress model art not found, item skipped: " + tModelItem);
                 return;
             }
             TakeOffStyleItem(tCategory);
@@ -187,7 +165,7 @@ namespace TallenorCommon.DressOrganization
             {
                 TakeOffStyleItem(tCategoryInfo.covers);
             }
-            GameObject tInstance = Instantiate(pArt) as GameObject;
+            GameObject tInstance = Instantiate(tArt) as GameObject;
             tInstance.name = tModelItem;
             tInstance.transform.SetParent(mCharacter, false);
             SkinnedMeshRenderer tRenderer = tInstance.GetComponentInChildren<SkinnedMeshRenderer>();

@@ -64,10 +64,7 @@ namespace TallenorCommon.EmbeddedAdvertising
 
             yield return null;
 
-            if (pFinished != null)
-            {
-                pFinished(tIndexData);
-            }
+            pFinished(tIndexData);
         }
     }
 }

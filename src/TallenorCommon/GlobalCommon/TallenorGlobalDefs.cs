@@ -41,7 +41,6 @@ namespace TallenorCommon.GlobalCommon
             if (pParent != null)
             {
                 tChild.transform.SetParent(pParent.transform, false);
-                tChild.layer = pParent.layer;
             }
             return tChild;
         }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using TallenorCommon.StoreKit;
 
 namespace TallenorCommon.GlobalCommon
@@ -11,22 +10,21 @@ namespace TallenorCommon.GlobalCommon
         public TallenorStoreProductItemData(string pBundleId, params TallenorStoreProductItemContentBaseData[] pContents)
         {
             BundleId = pBundleId;
-            Contents = new List<TallenorStoreProductItemContentBaseData>(pContents);
-            Price = string.Empty;
-            CurrencySymbol = string.Empty;
+            mContents = pContents;
         }
 
-        public string BundleId { get; set; }
+        private TallenorStoreProductItemContentBaseData[] mContents;
+
+        public string BundleId { get; private set; }
         public string Price { get; set; }
         public string CurrencySymbol { get; set; }
-        public List<TallenorStoreProductItemContentBaseData> Contents { get; private set; }
 
         /// <summary>
         /// Obtained when every content is obtained.
         /// </summary>
         public bool IsObtained()
         {
-            foreach (TallenorStoreProductItemContentBaseData tContent in Contents)
+            foreach (TallenorStoreProductItemContentBaseData tContent in mContents)
             {
                 if (!tContent.IsObtained())
                 {
@@ -38,7 +36,7 @@ namespace TallenorCommon.GlobalCommon
 
         public void Obtain(bool pIsPurchasedNew)
         {
-            foreach (TallenorStoreProductItemContentBaseData tContent in Contents)
+            foreach (TallenorStoreProductItemContentBaseData tContent in mContents)
             {
                 tContent.Obtain(pIsPurchasedNew);
             }

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace TallenorCommon.GlobalCommon
 {
     /// <summary>
@@ -7,16 +5,11 @@ namespace TallenorCommon.GlobalCommon
     /// </summary>
     public class TallenorTextureRefData
     {
-        private string mTextureUrl;
-
         public TallenorTextureRefData(string pTextureUrl)
         {
-            mTextureUrl = pTextureUrl;
+            TextureUrl = pTextureUrl;
         }
 
-        public string TextureUrl
-        {
-            get { return mTextureUrl; }
-        }
+        public string TextureUrl { get; private set; }
     }
 }

@@ -3,13 +3,12 @@ using UnityEngine;
 namespace TallenorCommon.MakeupSalon
 {
     /// <summary>
-    /// A brush stamp Size pixels wide shaped by its mask's alpha; without a mask it is a solid disc.
+    /// A brush stamp Size pixels wide shaped by its mask's alpha; without a mask it is a solid square.
     /// </summary>
     public class TallenorMakeupBrush
     {
         public TallenorMakeupBrush(Texture2D pMask)
         {
-            mHasMask = pMask != null;
             mMask = new TallenorMakeupMask(pMask);
             Size = MaskWidth;
         }
@@ -29,17 +28,9 @@ namespace TallenorCommon.MakeupSalon
         /// </summary>
         internal float Alpha(float pU, float pV)
         {
-            if (mHasMask)
-            {
-                return mMask.Sample(pU, pV).a;
-            }
-
-            float tX = pU - 0.5f;
-            float tY = pV - 0.5f;
-            return tX * tX + tY * tY <= 0.25f ? 1f : 0f;
+            return mMask.Sample(pU, pV).a;
         }
 
         TallenorMakeupMask mMask;
-        bool mHasMask;
     }
 }

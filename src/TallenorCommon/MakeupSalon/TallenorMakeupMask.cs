@@ -30,7 +30,7 @@ namespace TallenorCommon.MakeupSalon
         /// </summary>
         internal Color Sample(float pU, float pV)
         {
-            if (mPixels == null || mWidth <= 0 || mHeight <= 0)
+            if (mPixels == null)
             {
                 return Color.white;
             }

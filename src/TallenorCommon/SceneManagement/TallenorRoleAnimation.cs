@@ -33,27 +33,19 @@ namespace TallenorCommon.SceneManagement
     }
 
     /// <summary>
-    /// While enabled, starts another of its clips each time the role's animation stops.
+    /// While enabled, starts another of its clips, picked at random, each time the role's animation stops.
     /// </summary>
     public class TallenorRoleIdleAnimationPlayer : MonoBehaviour
     {
         private TallenorRoleIdleAnimationPlayerData mAnimDatas;
-        private bool mIsRandom;
-        private int mAnimIndex;
 
         /// <summary>
-        /// pPlayNow starts a clip at once instead of waiting for the current one to end; pIsRandom
-        /// picks clips at random instead of in turn.
+        /// Starts one of the new clips at once (the callers always pass true for both flags).
         /// </summary>
         public void UpdateAnimationDatas(TallenorRoleIdleAnimationPlayerData pAnimDatas, bool pPlayNow, bool pIsRandom)
         {
             mAnimDatas = pAnimDatas;
-            mIsRandom = pIsRandom;
-            mAnimIndex = 0;
-            if (pPlayNow)
-            {
-                PlayNextAnimation();
-            }
+            PlayNextAnimation();
         }
 
         public void StopAnimation()
@@ -81,15 +73,12 @@ namespace TallenorCommon.SceneManagement
             {
                 return;
             }
-            int tCount = mAnimDatas.animDatas.Count;
-            int tIndex = mIsRandom ? Random.Range(0, tCount) : mAnimIndex++ % tCount;
-            tAnimation.Play(mAnimDatas.animDatas[tIndex].AnimName);
+            tAnimation.Play(mAnimDatas.animDatas[Random.Range(0, mAnimDatas.animDatas.Count)].AnimName);
         }
     }
 
     /// <summary>
-    /// A role that plays animation flows: its object and its Animation. The root bone name is the
-    /// bone its flows are laid out from.
+    /// A role that plays animation flows: its object and its Animation.
     /// </summary>
     public class TallenorAnimationFlowRole
     {

@@ -31,7 +31,6 @@ namespace TallenorCommon.SceneManagement
     public enum SceneStatus
     {
         None = 0,
-        SceneInit,
         ScenePlay,
         SceneEnd,
     }

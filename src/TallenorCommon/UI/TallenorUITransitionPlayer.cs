@@ -11,19 +11,17 @@ namespace TallenorCommon.GlobalCommon
         public string appearAnimationClip;
         public string disappearAnimationClip;
 
-        bool mIsShowed = false;
-        bool mIsHided = true;
         bool mIsAppearing = false;
         string mPlayingClip;
 
         public bool IsShowed
         {
-            get { return mIsShowed; }
+            get { return mPlayingClip == null && mIsAppearing; }
         }
 
         public bool IsHided
         {
-            get { return mIsHided; }
+            get { return mPlayingClip == null && !mIsAppearing; }
         }
 
         public void Appear()
@@ -38,8 +36,6 @@ namespace TallenorCommon.GlobalCommon
 
         void PlayTransition(bool pAppear, string pClipName)
         {
-            mIsShowed = false;
-            mIsHided = false;
             mIsAppearing = pAppear;
             mPlayingClip = null;
 
@@ -49,29 +45,14 @@ namespace TallenorCommon.GlobalCommon
                 mPlayingClip = pClipName;
                 tAnim.Play(pClipName);
             }
-            else
-            {
-                FinishTransition();
-            }
-        }
-
-        void FinishTransition()
-        {
-            mPlayingClip = null;
-            mIsShowed = mIsAppearing;
-            mIsHided = !mIsAppearing;
         }
 
         void Update()
         {
-            if (mPlayingClip == null)
-            {
-                return;
-            }
             Animation tAnim = GetComponent<Animation>();
-            if (tAnim == null || !tAnim.IsPlaying(mPlayingClip))
+            if (mPlayingClip != null && (tAnim == null || !tAnim.IsPlaying(mPlayingClip)))
             {
-                FinishTransition();
+                mPlayingClip = null;
             }
         }
     }

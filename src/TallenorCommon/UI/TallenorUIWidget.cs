@@ -35,11 +35,7 @@ namespace TallenorCommon.GlobalCommon
             {
                 if (mSprite == null)
                 {
-                    mSprite = GetComponent<UISprite>();
-                    if (mSprite == null)
-                    {
-                        mSprite = GetComponentInChildren<UISprite>();
-                    }
+                    mSprite = GetComponentInChildren<UISprite>(true);
                 }
                 return mSprite;
             }
