@@ -101,7 +101,7 @@ public class DanceTests
     }
 
     [Fact]
-    public void AScoreNotAboveTheSavedHighScoreLeavesItAndAFailedLevelGoesStraightToTheMap()
+    public void AScoreNotAboveTheSavedHighScoreStaysATapReplaysTheAwardAndAFailedLevelGoesToTheMap()
     {
         EnterDance(false, 180);
         GameScoreManager.SharedScore.setModelWithoutItem(GameSceneNames.SPA, 180);
@@ -112,6 +112,10 @@ public class DanceTests
         Assert.True(Panel("UI - Obj - Stars").GetComponent<Animation>().IsPlaying("Dance_UI_Star2"));
         EngineHost.Frames(60);
         Assert.False(Panel("UI - Sprite - NewHigh").gameObject.activeSelf);
+        Animation tCelebrate = GameObject.FindWithTag("CameraCelebrate").GetComponent<Animation>();
+        Assert.False(tCelebrate.isPlaying);
+        UnityEngine.Object.FindObjectOfType<GameDanceSceneManager>().gameObject.SendMessage("OnTap", new TapGesture(), SendMessageOptions.RequireReceiver);
+        Assert.True(Run(() => tCelebrate.isPlaying, 60));
         Assert.True(Run(() => sController.CurSceneId == GameSceneId.Map, 300));
         Assert.Equal(180, PlayerPrefs.GetInt("HighScore"));
         Assert.Equal(0, PlayerPrefs.GetInt("DanceSceneResult"));
