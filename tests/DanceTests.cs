@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Reflection;
 using Xunit;
 using UnityEngine;
+using Prime31;
+using TabTale;
+using TabTale.Plugins.PSDK;
 
 /// <summary>
 /// The dance stage (GameDanceSceneManager with its prompt buttons) and the test dance scene, on the
@@ -186,11 +189,67 @@ public class DanceTests
         Assert.InRange(float.Parse(tLabels[2].text), 0.01f, 9f);
     }
 
+    [Fact]
+    public void ALockedDanceStopsAfterTheEntranceUntilAPaidBuyInTheMaskRestartsIt()
+    {
+        EnterDance(false, 0, 0);
+        Assert.Equal(GameStoreController.EventState.BuyFailed, BuyInMask(false));
+        EngineHost.Frames(60);
+        Assert.False(L("UI Panel - Popup DanceHardSelect").activeSelf);
+        Assert.Equal(GameStoreController.EventState.BuySuccessful, BuyInMask(true));
+        Assert.Null(UnityEngine.Object.FindObjectOfType<GameSceneLockMask>());
+        Assert.True(L("CameraEntrance").GetComponent<Animation>().isPlaying);
+        Assert.True(EngineHost.RunUntil(() => L("UI Panel - Popup DanceHardSelect").activeSelf, 150));
+    }
+
+    [Fact]
+    public void TheFirstShowTimeEndFreezesTheDanceInTheMiniStoreAndAPaidBuyResumesItLater()
+    {
+        EnterDance(false, 0, 1, 13);
+        Assert.True(GameData.SharedData.isFristShowTimeEndOpenMiniStore);
+        Click(GameButtonId.Dance_Beginner);
+        float tStart = WaitDanceStart();
+        AnimationState tCamera = L("CameraDance").GetComponent<Animation>()["dance"];
+        Assert.True(EngineHost.RunUntil(() => tCamera.speed == 0f, 1500));
+        float tOpen = Time.time;
+        Assert.InRange(tOpen - tStart, 48f, 48.6f);
+        Assert.Equal(GameSceneLockMaskType.ShowMiniStoreFirst, UnityEngine.Object.FindObjectOfType<GameSceneLockMask>().mSelfLockMaskType);
+        Assert.Equal(0, PlayerPrefs.GetInt("isFristShowTimeEndOpenMiniStore", 1));
+        float tCameraTime = tCamera.time;
+        EngineHost.Frames(90);
+        Assert.Equal(tCameraTime, tCamera.time);
+        Assert.Equal(GameStoreController.EventState.BuySuccessful, BuyInMask(true));
+        Assert.True(EngineHost.RunUntil(() => tCamera.speed == 1f, 3));
+        float tPause = Time.time + 1f - tOpen;
+        Assert.True(EngineHost.RunUntil(() => L("DanceShowTime").GetComponent<Animation>().isPlaying, 700));
+        Assert.InRange(Time.time - tStart - tPause, 66.8f, 66.95f);
+    }
+
     /// <summary>
-    /// Starts the game with the dance's prefabs and level, enters the dance on an invitation credit and
-    /// runs until the entrance has ended and the difficulty popup shows.
+    /// Buys in the lock mask through its Store_Mini_Buy button with billing paying or not, answers
+    /// the result alert and returns the store's event.
     /// </summary>
-    static void EnterDance(bool pFirstVisit, int pHighScore = 0)
+    static GameStoreController.EventState BuyInMask(bool pPaid)
+    {
+        GameStoreController.EventState tState = GameStoreController.EventState.Opened;
+        GameStoreController.SharedController.onStoreEvent += pState => tState = pState;
+        GameData.SharedData.StoreProductDatas.ForEach(tProduct => PSDKMgr.Instance.GetBilling().AddProduct(tProduct.BundleId, 1m, "USD"));
+        PsdkBillingService.AnswerPaid = pPaid;
+        EtceteraAlert tOld = EtceteraAndroid.ShowingAlert;
+        Assert.True(GamePluginManager.ShareManager.StoreKitIsSupported);
+        Click(GameButtonId.Store_Mini_Buy);
+        Assert.True(EngineHost.RunUntil(() => EtceteraAndroid.ShowingAlert != tOld, 30));
+        EtceteraAndroidManager.ClickAlertButton(EtceteraAndroid.ShowingAlert.PositiveButton);
+        Assert.True(EngineHost.RunUntil(() => tState != GameStoreController.EventState.Opened, 30));
+        return tState;
+    }
+
+    /// <summary>
+    /// Starts the game with the dance's prefabs and level (a dance order of pClips clips), enters the
+    /// dance on pCredit invitation credits and runs until the entrance has ended; the difficulty
+    /// popup shows unless the scene is locked.
+    /// </summary>
+    static void EnterDance(bool pFirstVisit, int pHighScore = 0, int pCredit = 1, int pClips = 3)
     {
         sController = TestWorld.Start(delegate
         {
@@ -201,14 +260,15 @@ public class DanceTests
         sLevel.Clear();
         sSeen.Clear();
         sTaps.Clear();
-        RegisterPrefabs();
+        RegisterPrefabs(pClips);
         EngineHost.LevelLoading += BuildLevel;
         AddClips(sController.SceneCharacterTrans.GetComponent<Animation>(), Couple + " daduan:2");
-        GameData.SharedData.InvitationAddRemainingTimes(1);
+        GameData.SharedData.InvitationAddRemainingTimes(pCredit);
         Assert.True(EngineHost.RunUntil(() => sController.SceneSwitchTransitionFinished, 30));
         sController.EnterGameScene(GameSceneId.Dance);
         Assert.True(EngineHost.RunUntil(() => L("UI - Sprite Button (map)") != null && !L("UI - Sprite Button (map)").activeSelf, 150));
-        Assert.True(L("UI Panel - Popup DanceHardSelect" + (pFirstVisit ? "_Tutorial" : "")).activeSelf);
+        Assert.Equal(pCredit > 0, L("UI Panel - Popup DanceHardSelect" + (pFirstVisit ? "_Tutorial" : "")).activeSelf);
+        Assert.Equal(pCredit == 0, UnityEngine.Object.FindObjectOfType<GameSceneLockMask>() != null);
     }
 
     /// <summary>
@@ -315,7 +375,7 @@ public class DanceTests
         Make(tUi, "DanceShowTime", "DanceShowTime", "Dance_UI_ShowTime_Appear:1", typeof(AudioSource));
         Make(null, "3D_Scene_Root", null, null);
         Make(null, "Main Camera", "MainCamera", null, typeof(Camera));
-        foreach (string tCamera in new[] { "CameraEntrance entrance:1.5", "CameraDance dance:40", "CameraCelebrate celebrate:1", "PositionAward award:1" })
+        foreach (string tCamera in new[] { "CameraEntrance entrance:1.5", "CameraDance dance:90", "CameraCelebrate celebrate:1", "PositionAward award:1" })
         {
             string[] tParts = tCamera.Split(' ');
             Make(null, tParts[0], tParts[0], tParts[1], typeof(AudioSource));
@@ -329,11 +389,15 @@ public class DanceTests
     /// <summary>
     /// The prefabs the scene loads or holds: its manager, the cast, popups, prompts and score panel.
     /// </summary>
-    static void RegisterPrefabs()
+    static void RegisterPrefabs(int pClips)
     {
         GameObject tManagerPrefab = EngineHost.NewAsset("SceneManager_Dance");
         GameDanceSceneManager tManager = tManagerPrefab.AddComponent<GameDanceSceneManager>();
-        tManager.mDanceOrder1 = new[] { "dance_01", "dance_02", "dance_03" };
+        tManager.mDanceOrder1 = new string[pClips];
+        for (int i = 0; i < pClips; i++)
+        {
+            tManager.mDanceOrder1[i] = "dance_0" + (i % 3 + 1);
+        }
         string tDancerClips = "banniang_stay:1 clap:1 banniang_pose_01:1 banniang_pose_02:1 " + Dances;
         for (int i = 1; i <= 3; i++)
         {
@@ -353,7 +417,9 @@ public class DanceTests
         EngineHost.RegisterResource("groom_001", Make(EngineHost.NewAsset("groom"), null, null, Couple));
         EngineHost.RegisterResource("TrailBox", EngineHost.NewAsset("TrailBox"));
         EngineHost.RegisterResource("common_screenshot_capture", Make(EngineHost.NewAsset("capture"), null, null, null, typeof(GameScreenshotCapture)));
-        EngineHost.RegisterResource("common_scene_lock_mask", Make(EngineHost.NewAsset("lock"), null, null, null, typeof(GameSceneLockMask)));
+        GameObject tLock = Make(EngineHost.NewAsset("lock"), null, null, null, typeof(GameSceneLockMask));
+        Button(tLock, GameButtonId.Store_Mini_Buy);
+        EngineHost.RegisterResource("common_scene_lock_mask", tLock);
 
         GameObject tPanel = Make(EngineHost.NewAsset("UI - GameObject - ScoreTotal - NO1"), null, null, null, typeof(AudioSource));
         Make(tPanel, "UI - Sprite - NewHigh", null, null, typeof(AudioSource));
