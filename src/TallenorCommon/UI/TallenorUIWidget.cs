@@ -6,7 +6,7 @@ namespace TallenorCommon.GlobalCommon
     /// <summary>
     /// A UI widget holding its data; NGUI's OnClick/OnPress messages become its events.
     /// </summary>
-    public class TallenorUIWidget<T> : MonoBehaviour where T : class, new()
+    public abstract class TallenorUIWidget<T> : MonoBehaviour where T : class, new()
     {
         public T widgetData = new T();
 
@@ -50,9 +50,10 @@ namespace TallenorCommon.GlobalCommon
             }
         }
 
-        protected virtual void UpdateWidget()
-        {
-        }
+        /// <summary>
+        /// Shows the widget's look for its state.
+        /// </summary>
+        protected abstract void UpdateWidget();
 
         // NGUI messages.
         protected void OnClick()
