@@ -200,6 +200,14 @@ public class GameInvitationPresent : MonoBehaviour
         pButton.Pressed = pIsDown;
     }
 
+    /// <summary>
+    /// True while this invitation's popup is on screen.
+    /// </summary>
+    public bool PopupIsShowing
+    {
+        get { return mPopupPanel != null; }
+    }
+
     public void ProcessBackEvent()
     {
         // The back key acts like the close button. It relies on a close button having been found

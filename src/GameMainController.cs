@@ -77,10 +77,12 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
         // A screen popup takes the back key before the scene.
         if (ScreenPopupIsShowing && GamePluginManager.ShareManager.BackKeyIsTouched)
         {
-            GameInvitationPresent tInvitation = FindObjectOfType<GameInvitationPresent>();
-            if (tInvitation != null)
+            foreach (GameInvitationPresent tInvitation in FindObjectsOfType<GameInvitationPresent>())
             {
-                tInvitation.ProcessBackEvent();
+                if (tInvitation.PopupIsShowing)
+                {
+                    tInvitation.ProcessBackEvent();
+                }
             }
         }
     }

@@ -156,6 +156,7 @@ public class GameSceneManagerBase : MonoBehaviour
             return;
         }
         mSceneStatus = SceneStatus.SceneEnd;
+        StopAllCoroutines();
         if ((mOwnedSceneElementTypes & SceneElementType.Content) != 0)
         {
             CleanContent();

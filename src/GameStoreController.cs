@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using TallenorCommon.GlobalCommon;
 
 /// <summary>
 /// The game's store: runs purchases through the plugin manager and reports store events.
@@ -39,6 +38,18 @@ public class GameStoreController : MonoBehaviour
     }
 
     /// <summary>
+    /// The prices are updated once, when billing has reported ready.
+    /// </summary>
+    IEnumerator Start()
+    {
+        while (!GamePluginManager.ShareManager.StoreKitIsSupported)
+        {
+            yield return null;
+        }
+        yield return StartCoroutine(GamePluginManager.ShareManager.StoreKitUpdateProductInfos());
+    }
+
+    /// <summary>
     /// Reports the click of pButtonName (when given), then buys pProductId. Ignored while a
     /// purchase runs.
     /// </summary>
@@ -63,8 +74,8 @@ public class GameStoreController : MonoBehaviour
         yield return StartCoroutine(tPluginManager.StoreKitPurchaseProduct(tBundleId));
 
         StoreIsProcessing = false;
-        TallenorStoreProductItemData tProduct = GameData.SharedData.StoreProductDatas.Find(tItem => tItem.BundleId == tBundleId);
-        RaiseStoreEvent(tProduct != null && tProduct.IsObtained() ? EventState.BuySuccessful : EventState.BuyFailed);
+        // 1: ProcessSucceed.
+        RaiseStoreEvent(tPluginManager.WorkProcessResult == 1 ? EventState.BuySuccessful : EventState.BuyFailed);
     }
 
     /// <summary>

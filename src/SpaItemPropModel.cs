@@ -118,7 +118,7 @@ public class SpaItemPropModel
         if (PaintKit != null)
         {
             PaintKit = null;
-            // hasInitPaintKitData stays true, so InitPaintKitDates will not rebuild these later.
+            hasInitPaintKitData = false;
             mTallenorMakeupBrush = null;
             mTallenorMakeupMask = null;
             mTallenorMakeupPattern = null;

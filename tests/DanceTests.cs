@@ -160,6 +160,12 @@ public class DanceTests
         Click(GameButtonId.Dance_TryAgain);
         EngineHost.Frames(2);
         Assert.Equal("0", tScore.text);
+
+        // The map from the pause popup leaves the running dance.
+        Click(GameButtonId.Dance_Pause);
+        Click(GameButtonId.Dance_Map);
+        TestWorld.AssertNothingThrown(() => Assert.True(EngineHost.RunUntil(() => sController.CurSceneId == GameSceneId.Map && sController.SceneSwitchTransitionFinished, 300)));
+        EngineHost.Frames(60);
     }
 
     [Fact]

@@ -46,6 +46,12 @@ public class InvitationTests
         Present(tPrefab, 1, tOnClosed);
         EngineHost.Frames(5);
         Assert.Null(Shown(tMain));
+        // The back key is not for a queued invitation.
+        TestWorld.AssertNothingThrown(delegate
+        {
+            EngineHost.PressKey(KeyCode.Escape);
+            EngineHost.Frame();
+        });
         tMain.ScreenPopupIsShowing = false;
         Assert.True(EngineHost.RunUntil(() => Shown(tMain) != null && Shown(tMain).IsShowed, 30));
         UICamera.Click(Shown(tMain).transform.Find("Invitation_Close").gameObject);

@@ -116,6 +116,9 @@ public class PaintingTests
         Assert.Same(tKit, tCleanser[1].PaintKit);
         tCleanser[1].DestoryPaintKit();
         Assert.Null(tCleanser[1].PaintKit);
+        // The item is set up again on its next use.
+        Use(tCleanser[1], tKit, 0.25f);
+        Assert.Same(tKit, tCleanser[1].PaintKit);
     }
 
     [Fact]

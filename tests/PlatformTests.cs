@@ -225,6 +225,8 @@ public class PlatformTests
         {
             CultureInfo.CurrentUICulture = tCulture;
         }
+        // The start ends with the store's price update.
+        Assert.True(EngineHost.RunUntil(() => GamePluginManager.ShareManager.StoreProductInfoIsUpdated, 10));
         return GamePluginManager.ShareManager;
     }
 

@@ -37,9 +37,9 @@ public class ScoreTests
         GameScoreManager tScore = GameScoreManager.SharedScore;
         tScore.setModelWithoutItem(GameSceneNames.SPA, 90);
 
-        // Design worn: dress 80 + hair 60 + shoes 40 + veil 20; makeup 20 + 20 + the rosy suit (2 of limit 2) 30.
-        Assert.Equal(200, tScore.SceneScore(GameSceneNames.DressUp));
-        Assert.Equal(70, tScore.SceneScore(GameSceneNames.MakeUp));
+        // Design worn: dress 60 + hair 40 + shoes 30 + veil 10; makeup 50 + 50 + the rosy suit (2 of limit 2) 30.
+        Assert.Equal(140, tScore.SceneScore(GameSceneNames.DressUp));
+        Assert.Equal(130, tScore.SceneScore(GameSceneNames.MakeUp));
         Assert.Equal(90, tScore.SceneScore(GameSceneNames.SPA));
         Assert.Equal(360, tScore.TotalScore());
         Assert.Equal(90, tScore.SceneScore(GameSceneNames.SPA));
@@ -52,15 +52,15 @@ public class ScoreTests
         Dress("dress_002", "hair_002", "shoes_001");
         GameScoreManager tScore = GameScoreManager.SharedScore;
 
-        // Face1's design is dress_001, hair_001, shoes_001: dress 50 + hair 30 (not worn) + shoes 40.
+        // Face1's design is dress_001, hair_001, shoes_001: dress 50 + hair 30 (not worn) + shoes 30.
         GameData.SharedData.CurrentPlayerType = GamePlayerTypes.Face1;
-        Assert.Equal(120, tScore.SceneScore(GameSceneNames.DressUp));
-        // Face2's design is dress_002, hair_002, shoes_002: dress 80 + hair 60 + shoes 20 (not worn).
+        Assert.Equal(110, tScore.SceneScore(GameSceneNames.DressUp));
+        // Face2's design is dress_002, hair_002, shoes_002: dress 60 + hair 40 + shoes 20 (not worn).
         GameData.SharedData.CurrentPlayerType = GamePlayerTypes.Face2;
-        Assert.Equal(160, tScore.SceneScore(GameSceneNames.DressUp));
+        Assert.Equal(120, tScore.SceneScore(GameSceneNames.DressUp));
         // Only the dress worn now counts: dress_001 replaces dress_002 and no longer matches.
         Dress("dress_001");
-        Assert.Equal(130, tScore.SceneScore(GameSceneNames.DressUp));
+        Assert.Equal(110, tScore.SceneScore(GameSceneNames.DressUp));
     }
 
     [Fact]
@@ -71,14 +71,18 @@ public class ScoreTests
         Dress("dress_003", "hair_003", "shoes_001");
         GameScoreManager tScore = GameScoreManager.SharedScore;
 
-        // Two of the princess suit (limit 3): dress 80 + hair 60 + shoes 20, no bonus.
-        Assert.Equal(160, tScore.SceneScore(GameSceneNames.DressUp));
-        // The veil is the third: + 20 + the suit's 100, and a repeated call counts it once.
+        // Two of the princess suit (limit 3): dress 60 + hair 40 + shoes 20, no bonus.
+        Assert.Equal(120, tScore.SceneScore(GameSceneNames.DressUp));
+        // The veil is the third: + 10 + the suit's 20, and a repeated call counts it once.
         Dress("veil_001");
-        Assert.Equal(280, tScore.SceneScore(GameSceneNames.DressUp));
-        Assert.Equal(280, tScore.SceneScore(GameSceneNames.DressUp));
+        Assert.Equal(150, tScore.SceneScore(GameSceneNames.DressUp));
+        Assert.Equal(150, tScore.SceneScore(GameSceneNames.DressUp));
         // A makeup item of the rosy suit alone (limit 2) gives no bonus.
         Dress("blush_001");
-        Assert.Equal(20, tScore.SceneScore(GameSceneNames.MakeUp));
+        Assert.Equal(50, tScore.SceneScore(GameSceneNames.MakeUp));
+        // The best outfit of each scene reaches the dance panel's part maximum, 180.
+        Dress("shoes_003", "necklace_001", "earring_001", "eyeshadow_001", "lipstick_001");
+        Assert.Equal(180, tScore.SceneScore(GameSceneNames.DressUp));
+        Assert.Equal(180, tScore.SceneScore(GameSceneNames.MakeUp));
     }
 }

@@ -43,6 +43,9 @@ public class StoreTests
 
         Assert.Equal(GameStoreController.EventState.BuySuccessful, Buy(GameStoreProductId.NoAds, Succeed));
         Assert.True(tData.AdsIsRemoved);
+        // Buying an owned product again fails when billing does not pay.
+        PsdkBillingService.AnswerPaid = false;
+        Assert.Equal(GameStoreController.EventState.BuyFailed, Buy(GameStoreProductId.NoAds, "txt_prompt_info_store_purchase_failed"));
 
         TestWorld.Restart(false);
         tData = GameData.SharedData;
@@ -91,7 +94,8 @@ public class StoreTests
 
         UILabel tLabel = new GameObject("Label - Price - " + Prefix + "party_a").AddComponent<UILabel>();
         PSDKMgr.Instance.GetBilling().AddProduct(Prefix + "party_a", 3m, "USD");
-        tManager.StartCoroutine(tManager.StoreKitUpdateProductInfos());
+        // The game updates the prices once billing is ready.
+        Assert.False(tManager.StoreProductInfoIsUpdated);
         Assert.True(EngineHost.RunUntil(() => tManager.StoreProductInfoIsUpdated, 10));
         Assert.Equal("3", tLabel.text);
         Assert.EndsWith("3.00", GameData.SharedData.StoreProductDatas[(int)GameStoreProductId.Party].Price);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using TabTale;
@@ -44,6 +45,26 @@ public static class TestWorld
         GameMainController tController = new GameObject("Main Controller").AddComponent<GameMainController>();
         EngineHost.Frame();
         return tController;
+    }
+
+    /// <summary>
+    /// Runs pRun and fails on an exception the engine logged meanwhile: the engine logs a script's
+    /// exception instead of throwing it.
+    /// </summary>
+    public static void AssertNothingThrown(Action pRun)
+    {
+        TextWriter tError = Console.Error;
+        StringWriter tLog = new StringWriter();
+        Console.SetError(tLog);
+        try
+        {
+            pRun();
+        }
+        finally
+        {
+            Console.SetError(tError);
+        }
+        Xunit.Assert.DoesNotContain("Exception:", tLog.ToString());
     }
 
     private static void SetStatic(Type pType, string pField, object pValue)
