@@ -291,6 +291,19 @@ public class GameData
     }
 
     /// <summary>
+    /// The daily present is due on a first run and once its kept time has passed.
+    /// </summary>
+    public bool DailyPresentIsDue
+    {
+        get
+        {
+            string tTime = PlayerPrefs.GetString("NextDailyPresentStartTime", string.Empty);
+            return tTime == string.Empty
+                || System.DateTime.Parse(tTime, null, System.Globalization.DateTimeStyles.RoundtripKind) <= System.DateTime.Now;
+        }
+    }
+
+    /// <summary>
     /// The scenes keep the record's flags in PlayerPrefs as they change them; this adds the time played
     /// and writes it out.
     /// </summary>

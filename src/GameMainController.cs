@@ -24,6 +24,8 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
     private AudioSource mMusicSource;
     private int mSwitchId;
 
+    public string invitationPopupPrefabName = "common_invitation_popup";
+
     void Awake()
     {
         if (mSharedController != null)
@@ -154,6 +156,46 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
         if (tSwitchId == mSwitchId)
         {
             SceneSwitchTransitionFinished = true;
+            if (pSceneId == GameSceneId.Map && mData.DailyPresentIsDue)
+            {
+                PresentDailyInvitation();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The daily present: an invitation credit, once a day; the activity picked in the popup is entered.
+    /// </summary>
+    void PresentDailyInvitation()
+    {
+        mData.SetNextDailyPresentStartTime();
+        GameInvitationPresent tPresent = TallenorGlobalDefs.AddChild(gameObject, "Invitation Present", null).AddComponent<GameInvitationPresent>();
+        tPresent.popupObjectPrefab = Resources.Load(invitationPopupPrefabName) as GameObject;
+        tPresent.StartCoroutine(tPresent.PresentInvitation(1, Vector3.zero, OnDailyInvitationClosed, PopupMessageTypes.Invitation));
+    }
+
+    void OnDailyInvitationClosed(GameButtonId pButtonId)
+    {
+        switch (pButtonId)
+        {
+            case GameButtonId.Invitation_Stage:
+                EnterGameScene(GameSceneId.Dance);
+                break;
+            case GameButtonId.Invitation_Dressup:
+                EnterGameScene(GameSceneId.DressUp);
+                break;
+            case GameButtonId.Invitation_Makeup:
+                EnterGameScene(GameSceneId.MakeUp);
+                break;
+            case GameButtonId.Invitation_SPA:
+                EnterGameScene(GameSceneId.Spa);
+                break;
+            case GameButtonId.Invitation_Photo:
+                EnterGameScene(GameSceneId.Photo);
+                break;
+            case GameButtonId.Invitation_Home:
+                EnterGameScene(GameSceneId.Home);
+                break;
         }
     }
 

@@ -262,19 +262,27 @@ public class DanceTests
             PlayerPrefs.SetInt("isFristOpenInvitation", pFirstVisit ? 1 : 0);
             PlayerPrefs.SetInt("HighScore", pHighScore);
         });
-        ClearScoreListeners();
-        sLevel.Clear();
-        sSeen.Clear();
-        sTaps.Clear();
-        RegisterPrefabs(pClips);
-        EngineHost.LevelLoading += BuildLevel;
-        AddClips(sController.SceneCharacterTrans.GetComponent<Animation>(), Couple + " daduan:2");
+        PrepareDance(pClips);
         GameData.SharedData.InvitationAddRemainingTimes(pCredit);
         Assert.True(EngineHost.RunUntil(() => sController.SceneSwitchTransitionFinished, 30));
         sController.EnterGameScene(GameSceneId.Dance);
         Assert.True(EngineHost.RunUntil(() => L("UI - Sprite Button (map)") != null && !L("UI - Sprite Button (map)").activeSelf, 150));
         Assert.Equal(pCredit > 0, L("UI Panel - Popup DanceHardSelect" + (pFirstVisit ? "_Tutorial" : "")).activeSelf);
         Assert.Equal(pCredit == 0, UnityEngine.Object.FindObjectOfType<GameSceneLockMask>() != null);
+    }
+
+    /// <summary>
+    /// On a started game: the dance's prefabs and level (a dance order of pClips clips) and the couple's clips.
+    /// </summary>
+    internal static void PrepareDance(int pClips)
+    {
+        ClearScoreListeners();
+        sLevel.Clear();
+        sSeen.Clear();
+        sTaps.Clear();
+        RegisterPrefabs(pClips);
+        EngineHost.LevelLoading += BuildLevel;
+        AddClips(GameMainController.SharedController.SceneCharacterTrans.GetComponent<Animation>(), Couple + " daduan:2");
     }
 
     /// <summary>
@@ -330,7 +338,7 @@ public class DanceTests
         Assert.Fail("no button " + pId);
     }
 
-    static GameObject L(string pName)
+    internal static GameObject L(string pName)
     {
         GameObject tObject;
         sLevel.TryGetValue(pName, out tObject);

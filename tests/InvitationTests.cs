@@ -77,6 +77,30 @@ public class InvitationTests
     }
 
     [Fact]
+    public void AFirstRunPresentsTheInvitationOnTheMapOnceADayAndTheStageEntersTheDance()
+    {
+        GameMainController tMain = TestWorld.Start();
+        DanceTests.PrepareDance(3);
+        EngineHost.RegisterResource("common_invitation_popup", NewPopupPrefab());
+        GameData tData = GameData.SharedData;
+        Assert.Equal(0, tData.InvitationRemainingTimes);
+
+        tMain.EnterGameScene(GameSceneId.Map);
+        Assert.True(EngineHost.RunUntil(() => Shown(tMain) != null && Shown(tMain).IsShowed, 60));
+        UICamera.Click(Shown(tMain).transform.Find("Invitation_Stage").gameObject);
+        Assert.True(EngineHost.RunUntil(() => tMain.CurSceneId == GameSceneId.Dance, 60));
+        Assert.Equal(1, tData.InvitationRemainingTimes);
+        Assert.True(EngineHost.RunUntil(() => DanceTests.L("UI Panel - Popup DanceHardSelect_Tutorial") != null
+            && DanceTests.L("UI Panel - Popup DanceHardSelect_Tutorial").activeSelf, 150));
+        Assert.Null(UnityEngine.Object.FindObjectOfType<GameSceneLockMask>());
+
+        tMain.EnterGameScene(GameSceneId.Map);
+        Assert.True(EngineHost.RunUntil(() => tMain.CurSceneId == GameSceneId.Map && tMain.SceneSwitchTransitionFinished, 60));
+        EngineHost.Frames(30);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<GameInvitationPresent>());
+    }
+
+    [Fact]
     public void ThePhotoGridSizesItsFrameToTheScreenAtTheRootsHeight()
     {
         GameMainController tMain = TestWorld.Start();
