@@ -51,7 +51,7 @@ namespace TabTale.Plugins.PSDK
             tItem.name = pId;
             tItem.price = pPrice;
             tItem.currency = pCurrency;
-            tItem.localizedPrice = FormatPrice(pPrice, pCurrency);
+            tItem.localizedPrice = pCurrency + " " + pPrice.ToString("F2", CultureInfo.InvariantCulture);
             mProducts[pId] = tItem;
         }
 
@@ -80,28 +80,6 @@ namespace TabTale.Plugins.PSDK
         {
             InAppPurchasableItem tItem;
             return mProducts.TryGetValue(pId ?? string.Empty, out tItem) ? tItem.localizedPrice : string.Empty;
-        }
-
-        private static string FormatPrice(decimal pPrice, string pCurrency)
-        {
-            foreach (CultureInfo tCulture in CultureInfo.GetCultures(CultureTypes.SpecificCultures))
-            {
-                RegionInfo tRegion;
-                try
-                {
-                    tRegion = new RegionInfo(tCulture.Name);
-                }
-                catch (ArgumentException)
-                {
-                    continue;
-                }
-                if (tRegion.ISOCurrencySymbol == pCurrency)
-                {
-                    int tDigits = tCulture.NumberFormat.CurrencyDecimalDigits;
-                    return tRegion.CurrencySymbol + pPrice.ToString("F" + tDigits, CultureInfo.InvariantCulture);
-                }
-            }
-            return pCurrency + " " + pPrice.ToString("F2", CultureInfo.InvariantCulture);
         }
     }
 

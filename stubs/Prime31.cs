@@ -16,7 +16,10 @@ namespace Prime31
 
     public class EtceteraEmail
     {
+        public string ToAddress;
         public string Subject;
+        public string Text;
+        public bool IsHTML;
         public string AttachmentFilePath;
     }
 
@@ -59,7 +62,10 @@ namespace Prime31
         public static void showEmailComposer(string pToAddress, string pSubject, string pText, bool pIsHTML, string pAttachmentFilePath)
         {
             EtceteraEmail tEmail = new EtceteraEmail();
+            tEmail.ToAddress = pToAddress;
             tEmail.Subject = pSubject;
+            tEmail.Text = pText;
+            tEmail.IsHTML = pIsHTML;
             tEmail.AttachmentFilePath = pAttachmentFilePath;
             LastEmail = tEmail;
         }

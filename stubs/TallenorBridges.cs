@@ -1,6 +1,6 @@
 // Stand-in for the maker's Android device bridge (language from the machine's culture, share sheets the host answers),
 // its platform settings (device class from Screen/SystemInfo, URL opening), the app-shelf ad icon and the rewarded-ad
-// and analytics bridge (no ad ready unless a test sets one; analytics events recorded).
+// and analytics bridge (no ad ready unless a test sets one; analytics events and purchase reports recorded).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,6 +12,8 @@ namespace TallenorCommon.GlobalCommon
     public class TallenorShareRequest
     {
         public string Service;
+        public string ImagePath;
+        public string Content;
     }
 
     public static class TallenorCommonAndroid
@@ -64,6 +66,8 @@ namespace TallenorCommon.GlobalCommon
         {
             TallenorShareRequest tShare = new TallenorShareRequest();
             tShare.Service = pService;
+            tShare.ImagePath = pImagePath;
+            tShare.Content = pContent;
             ShowingShare = tShare;
         }
 
@@ -166,10 +170,14 @@ namespace TallenorCommon.EmbeddedAdvertising
     }
 }
 
+/// <summary>Stand-in for the maker's AppsFlyer purchase reporting: the reported price and currency are recorded.</summary>
 public class TallenorAppsFlyerService
 {
+    public List<KeyValuePair<string, string>> ReportedPurchases { get; } = new List<KeyValuePair<string, string>>();
+
     public void ReportPurchase(string pPrice, string pCurrency)
     {
+        ReportedPurchases.Add(new KeyValuePair<string, string>(pPrice, pCurrency));
     }
 }
 
@@ -193,8 +201,7 @@ public class TallenorAdRewardController : MonoBehaviour
     /// <summary>Stand-in only: a test sets a rewarded ad ready; playing it uses it up.</summary>
     public bool HasReadyAd { get; set; }
 
-    /// <summary>Stand-in only: null unless a test sets one.</summary>
-    public TallenorAppsFlyerService AppFlyerService { get; set; }
+    public TallenorAppsFlyerService AppFlyerService { get; } = new TallenorAppsFlyerService();
 
     /// <summary>Analytics events recorded: name and a copy of the data.</summary>
     public List<KeyValuePair<string, Dictionary<string, string>>> RecordedEvents { get; } = new List<KeyValuePair<string, Dictionary<string, string>>>();

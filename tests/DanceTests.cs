@@ -99,6 +99,7 @@ public class DanceTests
         Assert.True(Run(() => !tBride.IsPlaying("daduan"), 60, Untapped));
         EngineHost.Frame();
         Assert.True(tBride.IsPlaying("dance_03"));
+        Assert.Equal(GameObject.Find("stooge 1").GetComponent<Animation>()["dance_03"].time, tBride["dance_03"].time, 3);
         Assert.True(tTrail.activeSelf);
         Assert.Equal("3", L("Label - Coco - Score").GetComponent<UILabel>().text);
     }

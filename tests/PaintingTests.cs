@@ -8,12 +8,9 @@ public class PaintingTests
     [Fact]
     public void MakeupPaintsTheTouchedFaceInsideTheMaskAndTheSavedTextureCarriesIt()
     {
-        TestWorld.Start();
         Texture2D tTexture;
-        Transform tFace = NewFace(32, out tTexture);
-        Color[] tBase = tTexture.GetPixels();
-        GameMakeupController tMakeup = GameMakeupController.SharedController;
-        tMakeup.SetMakeupTarget(tFace);
+        Color[] tBase;
+        GameMakeupController tMakeup = StartMakeup(out tTexture, out tBase);
         tMakeup.SetMakeupData(Step(1, Color.red));
         Stroke(tMakeup, 8, 16, 28, 16);
 
@@ -38,12 +35,9 @@ public class PaintingTests
     [Fact]
     public void LayersStackInOrderEraseClearsAndResetsDropTheCurrentLayerOrAll()
     {
-        TestWorld.Start();
         Texture2D tTexture;
-        Transform tFace = NewFace(32, out tTexture);
-        Color[] tBase = tTexture.GetPixels();
-        GameMakeupController tMakeup = GameMakeupController.SharedController;
-        tMakeup.SetMakeupTarget(tFace);
+        Color[] tBase;
+        GameMakeupController tMakeup = StartMakeup(out tTexture, out tBase);
         tMakeup.SetMakeupData(Step(2, Color.blue));
         Stroke(tMakeup, 8, 8);
         tMakeup.SetMakeupData(Step(1, Color.red));
@@ -211,6 +205,7 @@ public class PaintingTests
         Assert.True(tButton.propButtonAtlas.enabled);
         EngineHost.Frames(10);
         Assert.True(tProp.localPosition == new Vector3(1f, 2f, 0f));
+        Assert.True(tProp.localScale == Vector3.one);
         Assert.False(tButton.propButtonAtlas.enabled);
         Assert.True(tButton.uiButtonAtlas.enabled);
         Assert.True(tCollider.enabled);
@@ -236,6 +231,18 @@ public class PaintingTests
         tStrip.transform.position = Vector3.one;
         EngineHost.Frames(20);
         Assert.False(EngineHost.RunUntil(() => !tSprite.enabled, 90));
+    }
+
+    /// <summary>
+    /// Starts the game and sets a new 32 pixel face as the makeup target; pBase is its texture's first pixels.
+    /// </summary>
+    static GameMakeupController StartMakeup(out Texture2D pTexture, out Color[] pBase)
+    {
+        TestWorld.Start();
+        Transform tFace = NewFace(32, out pTexture);
+        pBase = pTexture.GetPixels();
+        GameMakeupController.SharedController.SetMakeupTarget(tFace);
+        return GameMakeupController.SharedController;
     }
 
     static Transform NewFace(int pSize, out Texture2D pTexture)

@@ -59,6 +59,8 @@ public class PlatformTests
         bool[] tDone = Run(tManager.ShareContentBySinaWeibo(tImage, "Title", "My dress"));
         EngineHost.Frames(2);
         Assert.Equal("SinaWeibo", TallenorCommonAndroid.ShowingShare.Service);
+        Assert.Equal(tImage, TallenorCommonAndroid.ShowingShare.ImagePath);
+        Assert.Equal("My dress", TallenorCommonAndroid.ShowingShare.Content);
         Assert.True(EngineHost.ActivityIndicatorShowing);
         Assert.Contains("Processing...", EngineHost.GuiLabels);
         Assert.Equal("Shared on Weibo.", Answer(() => TallenorCommonAndroid.AnswerShare(true), tDone));
@@ -72,8 +74,9 @@ public class PlatformTests
         // The mail composer tells no result: no alert to wait for.
         tDone = Run(tManager.ShareContentByMail(tImage, "Subject", "<b>Hi</b>", true, "a@b.example"));
         Assert.True(tDone[0]);
-        Assert.Equal("Subject", EtceteraAndroid.LastEmail.Subject);
-        Assert.Equal(tImage, EtceteraAndroid.LastEmail.AttachmentFilePath);
+        EtceteraEmail tEmail = EtceteraAndroid.LastEmail;
+        Assert.Equal(new object[] { "a@b.example", "Subject", "<b>Hi</b>", true, tImage },
+            new object[] { tEmail.ToAddress, tEmail.Subject, tEmail.Text, tEmail.IsHTML, tEmail.AttachmentFilePath });
         Assert.False(EngineHost.ActivityIndicatorShowing);
     }
 

@@ -16,5 +16,11 @@ public class StartTests
         Assert.True(TallenorDressController.SharedController.AllBasicDressPrepareIsReady);
         Assert.NotNull(GameFaceController.SharedController);
         Assert.NotNull(GameMakeupController.SharedController);
+
+        // The record is kept for the next start.
+        UserGroup tGroup = GameData.SharedData.Group;
+        TestWorld.Restart(false);
+        Assert.Equal(2, GameData.SharedData.SessionNumber);
+        Assert.Equal(tGroup, GameData.SharedData.Group);
     }
 }

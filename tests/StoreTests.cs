@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Xunit;
 using UnityEngine;
 using Prime31;
@@ -40,6 +41,7 @@ public class StoreTests
         Assert.True(tData.HasAnyStorePurchase());
         Assert.Contains(TallenorAdRewardController.SharedController.RecordedEvents,
             tEvent => tEvent.Key == "On_Purchase" && tEvent.Value.ContainsKey("Scene_Name") && tEvent.Value["Scene_Name"] == "Cover");
+        Assert.Equal(new KeyValuePair<string, string>("USD 1.99", "USD"), TallenorAdRewardController.SharedController.AppFlyerService.ReportedPurchases[0]);
 
         Assert.Equal(GameStoreController.EventState.BuySuccessful, Buy(GameStoreProductId.NoAds, Succeed));
         Assert.True(tData.AdsIsRemoved);
@@ -97,6 +99,7 @@ public class StoreTests
         // The game updates the prices once billing is ready.
         Assert.False(tManager.StoreProductInfoIsUpdated);
         Assert.True(EngineHost.RunUntil(() => tManager.StoreProductInfoIsUpdated, 10));
+        Assert.Contains("Updating products...", EngineHost.GuiLabels);
         Assert.Equal("3", tLabel.text);
         Assert.EndsWith("3.00", GameData.SharedData.StoreProductDatas[(int)GameStoreProductId.Party].Price);
     }

@@ -28,6 +28,7 @@ public static class TestWorld
     public static GameMainController Restart(bool pWipeRecord, Action pBeforeStart = null)
     {
         EngineHost.Quiet = true;
+        EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
         EngineHost.Reset(PlaceholderArt.FindAssetsPath());
         if (pWipeRecord)
         {

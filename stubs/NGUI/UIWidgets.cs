@@ -22,6 +22,10 @@ public class UIWidget : MonoBehaviour
     /// </summary>
     public virtual void MakePixelPerfect()
     {
+        Vector3 tPos = transform.localPosition;
+        transform.localPosition = new Vector3(Mathf.Round(tPos.x), Mathf.Round(tPos.y), Mathf.Round(tPos.z));
+        Vector3 tScale = transform.localScale;
+        transform.localScale = new Vector3(Mathf.Sign(tScale.x), Mathf.Sign(tScale.y), 1f);
         Texture tTexture = mainTexture;
         if (tTexture != null)
         {

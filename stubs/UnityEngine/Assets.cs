@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Text;
 using StbImageSharp;
 
@@ -12,9 +11,8 @@ namespace UnityEngine
     /// Registered resources first, then files under Application.dataPath/Resources (loaded once, then cached).
     public static class Resources
     {
-        private static readonly string[] sTextExts = { ".xml", ".txt", ".json", ".csv", ".bytes" };
-        private static readonly string[] sImageExts = { ".png", ".jpg" };
-        private static readonly string[] sAudioExts = { ".wav", ".ogg", ".mp3" };
+        private static readonly string[] sTextExts = { ".xml", ".txt", ".json", ".csv" };
+        private static readonly string[] sImageExts = { ".png" };
         private static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
         internal static void ForgetAll() { foreach (Object tO in sCache.Values) tO.mDestroyed = true; sCache.Clear(); }
@@ -34,11 +32,6 @@ namespace UnityEngine
             if (pType.IsAssignableFrom(typeof(Texture2D)))
             {
                 tAsset = FromFile(tBase, sImageExts, pF => Texture2D.FromImageFile(File.ReadAllBytes(pF)));
-                if (tAsset != null) return tAsset;
-            }
-            if (pType.IsAssignableFrom(typeof(AudioClip)))
-            {
-                tAsset = FromFile(tBase, sAudioExts, AudioClip.FromFile);
                 if (tAsset != null) return tAsset;
             }
             return null;
@@ -106,7 +99,7 @@ namespace UnityEngine
             return tTex.LoadImage(pData) ? tTex : null;
         }
 
-        /// Decodes PNG/JPG data (top row first in the file) into bottom-up rows.
+        /// Decodes PNG data (top row first in the file) into bottom-up rows.
         public bool LoadImage(byte[] pData)
         {
             ImageResult tImg;
@@ -139,52 +132,6 @@ namespace UnityEngine
             Array.Copy(pColors, mPixels, mPixels.Length);
         }
         public void Apply() { }
-        /// 8-bit RGBA PNG (rows written top first).
-        public byte[] EncodeToPNG()
-        {
-            MemoryStream tRaw = new MemoryStream();
-            for (int tY = mHeight - 1; tY >= 0; tY--)
-            {
-                tRaw.WriteByte(0);
-                for (int tI = tY * mWidth * 4; tI < (tY + 1) * mWidth * 4; tI++)
-                {
-                    tRaw.WriteByte((byte)Math.Round(Mathf.Clamp01(mPixels[tI / 4][tI % 4]) * 255f));
-                }
-            }
-            MemoryStream tZ = new MemoryStream();
-            using (ZLibStream tDeflate = new ZLibStream(tZ, CompressionLevel.Optimal, true)) tRaw.WriteTo(tDeflate);
-            MemoryStream tPng = new MemoryStream();
-            tPng.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-            byte[] tHeader = new byte[13];
-            WriteBE(tHeader, 0, (uint)mWidth);
-            WriteBE(tHeader, 4, (uint)mHeight);
-            tHeader[8] = 8; tHeader[9] = 6;
-            WriteChunk(tPng, "IHDR", tHeader);
-            WriteChunk(tPng, "IDAT", tZ.ToArray());
-            WriteChunk(tPng, "IEND", new byte[0]);
-            return tPng.ToArray();
-        }
-
-        private static void WriteBE(byte[] pBuf, int pAt, uint pV)
-        {
-            pBuf[pAt] = (byte)(pV >> 24); pBuf[pAt + 1] = (byte)(pV >> 16); pBuf[pAt + 2] = (byte)(pV >> 8); pBuf[pAt + 3] = (byte)pV;
-        }
-
-        private static void WriteChunk(Stream pOut, string pType, byte[] pData)
-        {
-            byte[] tBuf = new byte[pData.Length + 12];
-            WriteBE(tBuf, 0, (uint)pData.Length);
-            Encoding.ASCII.GetBytes(pType, 0, 4, tBuf, 4);
-            Array.Copy(pData, 0, tBuf, 8, pData.Length);
-            uint tCrc = 0xFFFFFFFF;
-            for (int tI = 4; tI < pData.Length + 8; tI++)
-            {
-                tCrc ^= tBuf[tI];
-                for (int tK = 0; tK < 8; tK++) tCrc = (tCrc & 1) != 0 ? 0xEDB88320 ^ (tCrc >> 1) : tCrc >> 1;
-            }
-            WriteBE(tBuf, pData.Length + 8, ~tCrc);
-            pOut.Write(tBuf, 0, tBuf.Length);
-        }
 
         internal override void AfterCopy() { mPixels = (Color[])mPixels.Clone(); }
     }
@@ -243,28 +190,9 @@ namespace UnityEngine
         public Transform rootBone { get; set; }
     }
 
+    /// Engine content the host registers; its length (seconds) is the host's.
     public sealed class AudioClip : Object
     {
-        public float length { get; private set; }
-
-        /// Length from a WAV header; other formats load with length 0.
-        internal static Object FromFile(string pFile)
-        {
-            byte[] tData = File.ReadAllBytes(pFile);
-            AudioClip tClip = new AudioClip();
-            if (tData.Length >= 12 && Encoding.ASCII.GetString(tData, 0, 4) == "RIFF")
-            {
-                int tByteRate = 0;
-                for (int tAt = 12; tAt + 8 <= tData.Length;)
-                {
-                    string tId = Encoding.ASCII.GetString(tData, tAt, 4);
-                    int tSize = BitConverter.ToInt32(tData, tAt + 4);
-                    if (tId == "fmt " && tAt + 20 <= tData.Length) tByteRate = BitConverter.ToInt32(tData, tAt + 16);
-                    else if (tId == "data" && tByteRate > 0) tClip.length = (float)tSize / tByteRate;
-                    tAt += 8 + tSize + (tSize & 1);
-                }
-            }
-            return tClip;
-        }
+        public float length { get; set; }
     }
 }

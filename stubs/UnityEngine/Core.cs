@@ -477,14 +477,14 @@ namespace UnityEngine
             }
             RunPhase(1);
             RunPhase(2);
+            GuiLabels.Clear();
+            GuiTextures.Clear();
+            RunPhase(3);
             sEndOfFrameDone = true;
             foreach (Coroutine tC in sCoroutines.ToArray())
             {
                 if (!tC.mDone && tC.mWait == Coroutine.WaitKind.EndOfFrame && tC.mTargetFrame <= sFrameSerial) tC.Step();
             }
-            GuiLabels.Clear();
-            GuiTextures.Clear();
-            RunPhase(3);
             foreach (KeyValuePair<Object, float> tP in sPendingDestroy.ToArray())
             {
                 if (tP.Value <= Time.time) { sPendingDestroy.Remove(tP); DestroyNow(tP.Key); }

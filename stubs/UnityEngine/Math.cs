@@ -227,6 +227,8 @@ namespace UnityEngine
         public static float Sqrt(float pF) { return (float)Math.Sqrt(pF); }
         public static float Pow(float pF, float pP) { return (float)Math.Pow(pF, pP); }
         public static float Abs(float pF) { return Math.Abs(pF); }
+        public static float Round(float pF) { return (float)Math.Round(pF); }
+        public static float Sign(float pF) { return pF >= 0f ? 1f : -1f; }
         public static int Min(int pA, int pB) { return pA < pB ? pA : pB; }
         public static float Max(float pA, float pB) { return pA > pB ? pA : pB; }
         public static int Max(int pA, int pB) { return pA > pB ? pA : pB; }

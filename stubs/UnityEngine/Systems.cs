@@ -110,11 +110,14 @@ namespace UnityEngine
         /// No renderer: writes an opaque black PNG of the screen size (a relative name goes to persistentDataPath).
         public static void CaptureScreenshot(string pFileName)
         {
-            Texture2D tTex = new Texture2D(Screen.width, Screen.height);
-            tTex.SetPixels(Array.ConvertAll(tTex.GetPixels(), pC => Color.black));
+            byte[] tPixels = new byte[Screen.width * Screen.height * 4];
+            for (int tI = 3; tI < tPixels.Length; tI += 4) tPixels[tI] = 255;
             string tPath = Path.Combine(persistentDataPath, pFileName);
             Directory.CreateDirectory(Path.GetDirectoryName(tPath));
-            File.WriteAllBytes(tPath, tTex.EncodeToPNG());
+            using (FileStream tFile = File.Create(tPath))
+            {
+                new StbImageWriteSharp.ImageWriter().WritePng(tPixels, Screen.width, Screen.height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, tFile);
+            }
         }
     }
 
@@ -258,7 +261,6 @@ namespace UnityEngine
                 return false;
             }
             foreach (AnimationState tO in mStates) if (tO != tS) { tO.mPlaying = false; tO.time = 0f; }
-            if (!tS.mPlaying) tS.time = 0f;
             tS.mPlaying = true;
             if (tS.time == 0f) FireEvents(tS, -1f, 0f);
             return true;
@@ -429,7 +431,8 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> sKeysPending = new HashSet<KeyCode>();
         internal static readonly Dictionary<string, Object> sResources = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
-        public static string PersistentDataPath = Path.Combine(Path.GetTempPath(), "unity-standin-" + Environment.ProcessId);
+        /// One folder per user, kept between starts.
+        public static string PersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-standin");
         public static bool Quiet;
         public static string DeviceModel = "Generic Android Phone";
         public static string OperatingSystem = "Android OS 4.4.2 / API-19";

@@ -64,11 +64,11 @@ namespace TallenorCommon.GlobalCommon
             }
         }
 
-        protected void OnPress(bool isPressed)
+        protected void OnPress(bool pIsPressed)
         {
             if (onWidgetPressed != null)
             {
-                onWidgetPressed(this, isPressed);
+                onWidgetPressed(this, pIsPressed);
             }
         }
     }
