@@ -119,7 +119,10 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 		}
 		else
 		{
-			if(!isButton1Clicked && !isButton2Clicked)
+			// A button whose effect has ended is kept in buttonNClicked, so it counts as pressed too.
+			bool tButton1Pressed = isButton1Clicked || button1Clicked;
+			bool tButton2Pressed = isButton2Clicked || button2Clicked;
+			if(!tButton1Pressed && !tButton2Pressed)
 			{
 				isButton1Clicked = true;
 				isButton2Clicked = true;
@@ -147,7 +150,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 				
 				StartCoroutine(showMissEffect());
 			}
-			else if(isButton1Clicked && !isButton2Clicked)
+			else if(tButton1Pressed && !tButton2Pressed)
 			{
 				// Only button 2 was missed, so only its collider, sprites and miss marker change.
 				isButton2Clicked = true;
@@ -170,7 +173,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 				
 				StartCoroutine(showMissEffect());
 			}
-			else if(!isButton1Clicked && isButton2Clicked)
+			else if(!tButton1Pressed && tButton2Pressed)
 			{
 				// Only button 1 was missed.
 				isButton1Clicked = true;

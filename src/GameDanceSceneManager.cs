@@ -1217,6 +1217,8 @@ public class GameDanceSceneManager : GameSceneManagerBase
             isAngery = false;
             mMissCount = 0;
             mCombo = 0;
+            mAllCombo = true;
+            MiniStoreShowTime = 0f;
             mDanceResult = false;
 
             mDanceRanking.GetComponent<Animation>().Play("Dance_UI_Ranking_Appear");
@@ -1251,18 +1253,23 @@ public class GameDanceSceneManager : GameSceneManagerBase
                     mLHandTrail.SetActive(true);
                     mRHandTrail.SetActive(true);
                     mMissCount = 0;
+                    // When bridesmaid 1's clip has just ended too, none matches: both start her next
+                    // clip below.
+                    tCurDanceOrderNumber[0] = tCurDanceOrderNumber[1];
                     foreach (string animName in mCurDanceOrder)
                     {
                         if (mAnimFlowRoles[1].RoleObject.GetComponent<Animation>().IsPlaying(animName))
                         {
                             tName = animName;
-                            tCurDanceOrderNumber[0] = tCurDanceOrderNumber[1];
                             break;
                         }
                     }
-                    float tnormalizedTime = mAnimFlowRoles[1].RoleObject.GetComponent<Animation>()[tName].normalizedTime;
-                    mAnimFlowRoles[0].RoleObject.GetComponent<Animation>()[tName].normalizedTime = tnormalizedTime;
-                    mAnimFlowRoles[0].RoleObject.GetComponent<Animation>().Play(tName);
+                    if (tName != null)
+                    {
+                        float tnormalizedTime = mAnimFlowRoles[1].RoleObject.GetComponent<Animation>()[tName].normalizedTime;
+                        mAnimFlowRoles[0].RoleObject.GetComponent<Animation>()[tName].normalizedTime = tnormalizedTime;
+                        mAnimFlowRoles[0].RoleObject.GetComponent<Animation>().Play(tName);
+                    }
                 }
             }
 
@@ -1862,6 +1869,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
         // Back on the difficulty popup picks the normal file, the same as the beginner choice.
         if (mSelectHardPopupObj.activeSelf || mSelectHardPopupObj_Tutorial.activeSelf)
         {
+            mDanceMask.SetActive(false);
             mDanceDataFile = "dance_normal.json";
 
             if (mData.isFristOpenInvitation)

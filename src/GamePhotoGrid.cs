@@ -36,17 +36,21 @@ public class GamePhotoGrid : MonoBehaviour
         mLineRight.height = Screen.height * root.manualHeight / Screen.height;
 
 
-        Vector3 pos = mLineLeft.transform.position;
+        Vector3 pos = mLineLeft.transform.localPosition;
         pos.x = -((Screen.width * root.manualHeight / Screen.height) / 6);
+        mLineLeft.transform.localPosition = pos;
 
-        pos = mLineRight.transform.position;
+        pos = mLineRight.transform.localPosition;
         pos.x = (Screen.width * root.manualHeight / Screen.height) / 6;
+        mLineRight.transform.localPosition = pos;
 
-        pos = mLineTop.transform.position;
+        pos = mLineTop.transform.localPosition;
         pos.y = -((Screen.height * root.manualHeight / Screen.height) / 6);
+        mLineTop.transform.localPosition = pos;
 
-        pos = mLineBottom.transform.position;
+        pos = mLineBottom.transform.localPosition;
         pos.y = (Screen.height * root.manualHeight / Screen.height) / 6;
+        mLineBottom.transform.localPosition = pos;
 	}
 	
 	// Update is called once per frame

@@ -223,7 +223,7 @@ public class GamePluginManager : MonoBehaviour
         int sdk = 0;
 
         string SdkType = SystemInfo.operatingSystem.Replace("Android OS ", string.Empty);
-        int.TryParse(SdkType.Substring(0, 1), out sdk);
+        int.TryParse(SdkType.Split('.', ' ')[0], out sdk);
         if (sdk >= 4)
         {
             EtceteraAndroid.initTTS();

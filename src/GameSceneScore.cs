@@ -66,8 +66,9 @@ public class GameSceneScore
             return mSceneScore;
         }
 
-        // Reset before summing so a repeated call does not add onto the last result.
+        // Reset before summing so a repeated call does not add onto the last result or suit counts.
         mSceneScore = 0;
+        mSuitNum.Clear();
         
         SkinnedMeshRenderer[] bodyRenders = GameMainController.SharedController.SceneCharacterTrans.GetComponentsInChildren<SkinnedMeshRenderer>();
         foreach (string mCategory in mSceneCategory)
@@ -132,8 +133,6 @@ public class GameSceneScore
             if (mSuitItems.ContainsKey(mItem))
             {
                 int has = 0;
-                // mSuitNum is never cleared, so counts carry over from earlier calls on the same
-                // object.
                 foreach (GameSuitNum mModel in mSuitNum)
                 {
                     if (mModel.name == mSuitItems[mItem].SuitName)

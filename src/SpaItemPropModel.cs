@@ -147,7 +147,7 @@ public static class SpaPropModelKit
     }
     public static float FloatNodeValue(XmlNode pNode, string pAttribute)
     {
-        return pNode.Attributes[pAttribute] != null ? System.Convert.ToSingle(pNode.Attributes[pAttribute].Value) : 0;
+        return pNode.Attributes[pAttribute] != null ? System.Convert.ToSingle(pNode.Attributes[pAttribute].Value, System.Globalization.CultureInfo.InvariantCulture) : 0;
     }
     public static bool BoolNodeValue(XmlNode pNode, string pAttribute)
     {
@@ -225,13 +225,12 @@ public static class SpaPropModelKit
         string pointValue = pNode.Attributes[pAttribute].Value;
         if (pointValue != null)
         {
-            // Expects "x,y,z"; fewer than three parts throw, and parsing follows the current
-            // culture.
+            // Expects "x,y,z" with decimal points; fewer than three parts throw.
             string[] tempArray = pointValue.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-            vector3.x = float.Parse(tempArray[0]);
-            vector3.y = float.Parse(tempArray[1]);
-            vector3.z = float.Parse(tempArray[2]);
+            vector3.x = float.Parse(tempArray[0], System.Globalization.CultureInfo.InvariantCulture);
+            vector3.y = float.Parse(tempArray[1], System.Globalization.CultureInfo.InvariantCulture);
+            vector3.z = float.Parse(tempArray[2], System.Globalization.CultureInfo.InvariantCulture);
             return vector3;
         }
         return vector3;

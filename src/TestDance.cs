@@ -55,6 +55,11 @@ public class TestDance : MonoBehaviour
         StartCoroutine (DanceTimeShowButton ());
     }
 
+    void OnDestroy()
+    {
+        DanceSceneButton.sendScore -= addScore;
+    }
+
     // add score to tallenor // test
     private void addScore(int pScore, bool pCanClick)
     {

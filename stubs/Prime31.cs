@@ -30,6 +30,8 @@ namespace Prime31
         public static EtceteraEmail LastEmail { get; private set; }
         public static bool AlbumChooserIsShowing { get; internal set; }
         public static string AlbumChooserPictureName { get; private set; }
+        /// <summary>The theme the device draws its dialogs in; 0 until the game sets one.</summary>
+        public static int AlertDialogTheme { get; set; }
 
         public static void initTTS()
         {
@@ -37,6 +39,7 @@ namespace Prime31
 
         public static void setAlertDialogTheme(int pTheme)
         {
+            AlertDialogTheme = pTheme;
         }
 
         public static void showAlert(string pTitle, string pMessage, string pPositiveButton)

@@ -74,6 +74,10 @@ public class DanceTests
 
         Transform tSecond = L("DanceButtonPos").transform.GetChild(L("DanceButtonPos").transform.childCount - 1).Find("UI - Sprite Button - Dance - DoubleClick2");
         Assert.True(Run(() => tSecond.Find("Miss").gameObject.activeSelf, 60));
+        // The first button, tapped and its effect over, keeps its Perfect and shows no miss.
+        Transform tFirst = tSecond.parent.Find("UI - Sprite Button - Dance - DoubleClick1");
+        Assert.True(tFirst.Find("Perfect").gameObject.activeSelf);
+        Assert.False(tFirst.Find("Miss").gameObject.activeSelf);
         Assert.Equal("12", L("Label - Coco - Score").GetComponent<UILabel>().text);
     }
 
@@ -105,6 +109,26 @@ public class DanceTests
     }
 
     [Fact]
+    public void AStumbleEndingWithTheBridesmaidsClipFallsInStepOnHerNextClip()
+    {
+        EnterDance(false);
+        Click(GameButtonId.Dance_Beginner);
+        WaitDanceStart();
+        Animation tBride = sController.SceneCharacterTrans.GetComponent<Animation>();
+        Animation tMaid = GameObject.Find("stooge 1").GetComponent<Animation>();
+        Assert.True(Run(() => tBride.IsPlaying("daduan"), 400, Untapped, Untapped, 0.5f, Untapped));
+        Assert.True(tMaid.IsPlaying("dance_02"));
+
+        // Both clips end within the next frame.
+        tBride["daduan"].time = tBride["daduan"].length - 0.5f / 30f;
+        tMaid["dance_02"].time = tMaid["dance_02"].length - 0.5f / 30f;
+        TestWorld.AssertNothingThrown(() => EngineHost.Frames(3));
+        Assert.True(tMaid.IsPlaying("dance_03"));
+        Assert.True(tBride.IsPlaying("dance_03"));
+        Assert.Equal(tMaid["dance_03"].time, tBride["dance_03"].time);
+    }
+
+    [Fact]
     public void AScoreNotAboveTheSavedHighScoreStaysATapReplaysTheAwardAndAFailedLevelGoesToTheMap()
     {
         EnterDance(false, 180);
@@ -129,8 +153,11 @@ public class DanceTests
     public void PauseStopsTimeUntilContinueOrBackAndTryAgainResetsTheScoreAfterARewardVideo()
     {
         EnterDance(false);
-        Click(GameButtonId.Dance_Beginner);
+        // Back on the difficulty popup picks the beginner dance and takes the mask away.
+        Assert.True(L("UI - Texture - Mask").activeSelf);
+        EngineHost.PressKey(KeyCode.Escape);
         WaitDanceStart();
+        Assert.False(L("UI - Texture - Mask").activeSelf);
         Assert.True(Run(() => sTaps.Count == 1, 40, 0.5f));
 
         Click(GameButtonId.Dance_Pause);
@@ -230,6 +257,15 @@ public class DanceTests
         float tPause = Time.time + 1f - tOpen;
         Assert.True(EngineHost.RunUntil(() => L("DanceShowTime").GetComponent<Animation>().isPlaying, 700));
         Assert.InRange(Time.time - tStart - tPause, 66.8f, 66.95f);
+
+        // A try again after this dance times its prompts from its own start again.
+        Assert.True(EngineHost.RunUntil(() => sController.SceneCharacterTrans.GetComponent<Animation>().IsPlaying("shengli"), 900));
+        TallenorAdRewardController.SharedController.HasReadyAd = true;
+        Click(GameButtonId.Dance_TryAgain);
+        float tRetry = Time.time;
+        Assert.True(Run(() => sTaps.Count == 1, 300, 0.5f));
+        // The screen fades out and in, then the first prompt comes, not put off by the mini store's pause.
+        Assert.InRange(Time.time - tRetry, 1.5f, 2.5f);
     }
 
     /// <summary>

@@ -130,6 +130,9 @@ public class InvitationTests
             Assert.Equal(1365, tSprites[tI + 2].width);
             Assert.Equal(1365, tSprites[tI + 3].width);
         }
+        // The grid lines divide the frame into thirds: 1365 / 6 and 768 / 6 from the centre.
+        Assert.Equal(new[] { -227f, 227f, -128f, 128f }, new[] { tSprites[4].transform.localPosition.x, tSprites[5].transform.localPosition.x,
+            tSprites[6].transform.localPosition.y, tSprites[7].transform.localPosition.y });
     }
 
     [Fact]

@@ -113,6 +113,21 @@ public class PaintingTests
         // The item is set up again on its next use.
         Use(tCleanser[1], tKit, 0.25f);
         Assert.Same(tKit, tCleanser[1].PaintKit);
+
+        // The config's decimal points read the same on a device whose locale writes a comma.
+        System.Globalization.CultureInfo tCulture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            System.Xml.XmlDocument tItem = new System.Xml.XmlDocument();
+            tItem.LoadXml("<item brushsize=\"0.5\" proppos=\"0,-40.5,0\"/>");
+            Assert.Equal(0.5f, SpaPropModelKit.FloatNodeValue(tItem.DocumentElement, "brushsize"));
+            Assert.Equal(new Vector3(0f, -40.5f, 0f), SpaPropModelKit.Vector3NodeValue(tItem.DocumentElement, "proppos"));
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = tCulture;
+        }
     }
 
     [Fact]

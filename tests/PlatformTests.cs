@@ -214,6 +214,23 @@ public class PlatformTests
         EngineHost.PressKey(KeyCode.Escape);
         EngineHost.Frames(2);
         Assert.Equal(new[] { true, false }, tBackKey);
+
+        // Android 4 and later, 10 and later too, get the dialog theme.
+        string tOs = EngineHost.OperatingSystem;
+        try
+        {
+            foreach (var (tVersion, tTheme) in new[] { ("Android OS 10 / API-29", 2), ("Android OS 2.3.6 / API-10", 0) })
+            {
+                EngineHost.OperatingSystem = tVersion;
+                EtceteraAndroid.AlertDialogTheme = 0;
+                Start();
+                Assert.Equal(tTheme, EtceteraAndroid.AlertDialogTheme);
+            }
+        }
+        finally
+        {
+            EngineHost.OperatingSystem = tOs;
+        }
     }
 
     private static GamePluginManager Start(string pCulture = "en-US")

@@ -84,5 +84,15 @@ public class ScoreTests
         Dress("shoes_003", "necklace_001", "earring_001", "eyeshadow_001", "lipstick_001");
         Assert.Equal(180, tScore.SceneScore(GameSceneNames.DressUp));
         Assert.Equal(180, tScore.SceneScore(GameSceneNames.MakeUp));
+
+        // A scene scored twice counts its suit items once: one rosy item (limit 2) stays without the bonus.
+        GameSceneScore tScene = new GameSceneScore(GameSceneNames.MakeUp);
+        tScene.AddSceneCategary = "blush";
+        tScene.AddSceneItem = "asset_blush_001_item_001";
+        Dictionary<string, GameCategoryModel> tCategorys = new Dictionary<string, GameCategoryModel> { { "blush", new GameCategoryModel("makeup", "blush", 50) } };
+        Dictionary<string, GameSuitItemModel> tItems = new Dictionary<string, GameSuitItemModel>
+            { { "asset_blush_001_item_001", new GameSuitItemModel("makeup", "rosy", 30, 2, "asset_blush_001_item_001") } };
+        Assert.Equal(50, tScene.GetSceneScore(tCategorys, null, tItems));
+        Assert.Equal(50, tScene.GetSceneScore(tCategorys, null, tItems));
     }
 }
