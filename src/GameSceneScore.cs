@@ -58,7 +58,7 @@ public class GameSceneScore
     /// With nothing added, returns the fixed score; otherwise recomputes from scratch: category
     /// points, then suit bonuses.
     /// </summary>
-    public int GetSceneScore(Dictionary<string, GameCategoryModel> mCategorys, Dictionary<string, GameSuitModel> mSuits, Dictionary<string, GameSuitItemModel> mSuitItems)
+    public int GetSceneScore(Dictionary<string, GameCategoryModel> pCategorys, Dictionary<string, GameSuitModel> pSuits, Dictionary<string, GameSuitItemModel> pSuitItems)
     {
         // Scenes set through setModelWithoutItem land here and keep their given score.
         if ((mSceneCategory.Count == 0)&&(mSceneItem.Count == 0))
@@ -71,15 +71,15 @@ public class GameSceneScore
         mSuitNum.Clear();
         
         SkinnedMeshRenderer[] bodyRenders = GameMainController.SharedController.SceneCharacterTrans.GetComponentsInChildren<SkinnedMeshRenderer>();
-        foreach (string mCategory in mSceneCategory)
+        foreach (string category in mSceneCategory)
         {
-            if (mCategorys.ContainsKey(mCategory))
+            if (pCategorys.ContainsKey(category))
             {
                 // Categories other than dress, hair and shoes give their configured score straight
                 // away.
-                if (mCategory != "dress" && mCategory != "hair" && mCategory != "shoes")
+                if (category != "dress" && category != "hair" && category != "shoes")
                 {
-                    mSceneScore += mCategorys[mCategory].Score;
+                    mSceneScore += pCategorys[category].Score;
                 }
                 else
                 {
@@ -87,20 +87,18 @@ public class GameSceneScore
                     // contains the category name.
                     foreach (SkinnedMeshRenderer render in bodyRenders)
                     {
-                        if (render.name.Contains(mCategory))
+                        if (render.name.Contains(category))
                         {
-                            string designItemName = string.Empty;
-                            bool scoreFlag = false;
                             int addScore = 0;
-                            designItemName = GameData.SharedData.CurrentPlayerDatas(GameData.SharedData.CurrentPlayerType).designDresses[mCategory];
+                            string designItemName = GameData.SharedData.CurrentPlayerDatas(GameData.SharedData.CurrentPlayerType).designDresses[category];
                             // Only the last three characters of the chosen design are compared; a
                             // value shorter than three characters throws here.
                             designItemName = designItemName.Substring(designItemName.Length - 3);
-                            scoreFlag = render.sharedMaterial.mainTexture.name.Contains(designItemName);
+                            bool scoreFlag = render.sharedMaterial.mainTexture.name.Contains(designItemName);
                             Debug.LogWarning(render.sharedMaterial.mainTexture.name + " -- " + designItemName);
                             // Fallback points when the worn texture does not match the design:
                             // dress 50, hair 30, shoes 20.
-                            switch (mCategory)
+                            switch (category)
                             {
                                 case "dress":
                                     addScore = 50;
@@ -116,7 +114,7 @@ public class GameSceneScore
                             }
                             // A match gives the configured category score instead; e.g. a config
                             // score of 80 for dress gives 80 on a match and 50 otherwise.
-                            addScore = scoreFlag ? mCategorys[mCategory].Score : addScore;
+                            addScore = scoreFlag ? pCategorys[category].Score : addScore;
                             mSceneScore += addScore;
                             // Stop after the first matching renderer so a category cannot score
                             // twice.
@@ -124,40 +122,40 @@ public class GameSceneScore
                         }
                     }
                 }
-                Debug.LogWarning(mCategory + "  name " + mSceneScore);
+                Debug.LogWarning(category + "  name " + mSceneScore);
             }
         }
         // Count how many worn items belong to each suit.
-        foreach (string mItem in mSceneItem)
+        foreach (string item in mSceneItem)
         {
-            if (mSuitItems.ContainsKey(mItem))
+            if (pSuitItems.ContainsKey(item))
             {
                 int has = 0;
-                foreach (GameSuitNum mModel in mSuitNum)
+                foreach (GameSuitNum suitNum in mSuitNum)
                 {
-                    if (mModel.name == mSuitItems[mItem].SuitName)
+                    if (suitNum.name == pSuitItems[item].SuitName)
                     {
-                        mModel.count += 1;
+                        suitNum.count += 1;
                         has++;
                     }
                 }
                 if(0 == has)
                 {
                     // A new suit entry starts at a count of one for this item.
-                    mSuitNum.Add(new GameSuitNum(mSuitItems[mItem].SuitName, mSuitItems[mItem]));
+                    mSuitNum.Add(new GameSuitNum(pSuitItems[item].SuitName, pSuitItems[item]));
                 }
-                Debug.LogWarning(mItem + "  name " + mSceneScore);
+                Debug.LogWarning(item + "  name " + mSceneScore);
             }
         }
         // Each suit whose count reaches its limit adds its score once; e.g. limit 3 with 3 items
         // worn adds the suit score.
-        foreach (GameSuitNum mSuit in mSuitNum)
+        foreach (GameSuitNum suitNum in mSuitNum)
         {
-            if (mSuit.count >= mSuit.model.Limit)
+            if (suitNum.count >= suitNum.model.Limit)
             {
-                mSceneScore += mSuit.model.Score;
+                mSceneScore += suitNum.model.Score;
             }
-            Debug.LogWarning(mSuit.name + "  name " + mSceneScore);
+            Debug.LogWarning(suitNum.name + "  name " + mSceneScore);
 
         }
         return mSceneScore;

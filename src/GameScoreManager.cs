@@ -71,55 +71,51 @@ public class GameScoreManager
         doc.XmlResolver = null;
         doc.LoadXml(file);
 
-        System.Xml.XmlElement dotNode = null;
-        dotNode = doc.DocumentElement;
+        System.Xml.XmlElement rootNode = doc.DocumentElement;
 
-        System.Xml.XmlNodeList categoryXmlNodeList = null;
-        categoryXmlNodeList = dotNode.SelectNodes("/score_config/categorys/category");
-        foreach (System.Xml.XmlNode nodeDot in categoryXmlNodeList)
+        System.Xml.XmlNodeList categoryXmlNodeList = rootNode.SelectNodes("/score_config/categorys/category");
+        foreach (System.Xml.XmlNode categoryNode in categoryXmlNodeList)
         {
-            string mScene = nodeDot.Attributes["scene_name"].Value;
-            string mCategory = nodeDot.Attributes["category_name"].Value;
-            int mScore = int.Parse(nodeDot.Attributes["score"].Value);
-            GameCategoryModel model = new GameCategoryModel(mScene, mCategory, mScore);
+            string sceneName = categoryNode.Attributes["scene_name"].Value;
+            string categoryName = categoryNode.Attributes["category_name"].Value;
+            int score = int.Parse(categoryNode.Attributes["score"].Value);
+            GameCategoryModel model = new GameCategoryModel(sceneName, categoryName, score);
             // Keyed by category name alone; the same category listed twice, even for two scenes,
             // throws on Add.
-            mCategorys.Add(mCategory, model);
+            mCategorys.Add(categoryName, model);
         }
 
-        categoryXmlNodeList = dotNode.SelectNodes("/score_config/suits/suit");
-        foreach (System.Xml.XmlNode nodeDot in categoryXmlNodeList)
+        categoryXmlNodeList = rootNode.SelectNodes("/score_config/suits/suit");
+        foreach (System.Xml.XmlNode suitNode in categoryXmlNodeList)
         {
-            string mScene = nodeDot.Attributes["scene_name"].Value;
-            string mSuit = nodeDot.Attributes["suit_name"].Value;
+            string sceneName = suitNode.Attributes["scene_name"].Value;
+            string suitName = suitNode.Attributes["suit_name"].Value;
             // Missing attributes throw on .Value and bad numbers throw in int.Parse; the config
             // must be complete.
-            int mScore = int.Parse(nodeDot.Attributes["score"].Value);
-            int mLimit = int.Parse(nodeDot.Attributes["limit"].Value);
-            GameSuitModel model = new GameSuitModel(mScene, mSuit, mScore, mLimit);
-            mSuits.Add(mSuit, model);
+            int score = int.Parse(suitNode.Attributes["score"].Value);
+            int limit = int.Parse(suitNode.Attributes["limit"].Value);
+            mSuits.Add(suitName, new GameSuitModel(sceneName, suitName, score, limit));
 
-            System.Xml.XmlNodeList itemXmlNodeList = null;
-            itemXmlNodeList = nodeDot.SelectNodes("item");
-            foreach (System.Xml.XmlNode stubXmlDot in itemXmlNodeList)
+            System.Xml.XmlNodeList itemXmlNodeList = suitNode.SelectNodes("item");
+            foreach (System.Xml.XmlNode itemNode in itemXmlNodeList)
             {
-                string mItem = stubXmlDot.Attributes["model_item"].Value;
-                string mCategory = stubXmlDot.Attributes["category_name"].Value;
+                string itemName = itemNode.Attributes["model_item"].Value;
+                string categoryName = itemNode.Attributes["category_name"].Value;
                 // An unknown category is only logged; the item is still added.
-                if (!mCategorys.ContainsKey(mCategory))
+                if (!mCategorys.ContainsKey(categoryName))
                 {
-                    Debug.LogError(mItem + " has no appropriate category");
+                    Debug.LogError(itemName + " has no appropriate category");
                 }             
                 // Each item copies its suit's scene, name, score and limit so a worn item can be
                 // traced back to its suit.
-                GameSuitItemModel itemModel = new GameSuitItemModel(mScene, mSuit, mScore, mLimit, mItem);
+                GameSuitItemModel itemModel = new GameSuitItemModel(sceneName, suitName, score, limit, itemName);
                 // A duplicate item is logged, then Add throws, so each model item must belong to
                 // one suit only.
-                if (mSuitItems.ContainsKey(mItem))
+                if (mSuitItems.ContainsKey(itemName))
                 {
-                    Debug.LogError(mItem);
+                    Debug.LogError(itemName);
                 }             
-                mSuitItems.Add(mItem, itemModel);
+                mSuitItems.Add(itemName, itemModel);
             }
         }
     }    
@@ -132,20 +128,20 @@ public class GameScoreManager
     {
         // Scenes with items are dropped first so items taken off since the last call no longer
         // count; fixed-score scenes stay.
-        List<GameSceneNames> mSceneNameList = new List<GameSceneNames>();
+        List<GameSceneNames> sceneNameList = new List<GameSceneNames>();
         foreach(KeyValuePair<GameSceneNames, GameSceneScore> pair in mSceneScores)
         {
             if(pair.Value.hasItem)
             {
-                mSceneNameList.Add(pair.Key);
+                sceneNameList.Add(pair.Key);
             }
         }
 
         // Removal is done after the loop because a dictionary cannot change while it is
         // enumerated.
-        foreach(GameSceneNames mSceneName in mSceneNameList)
+        foreach(GameSceneNames sceneName in sceneNameList)
         {
-            mSceneScores.Remove(mSceneName);
+            mSceneScores.Remove(sceneName);
         }
         
         // Re-adds each currently dressed category so its scene entry is rebuilt.
@@ -161,8 +157,7 @@ public class GameScoreManager
         
         if (mSceneScores.ContainsKey(pGameScemeName))
         {
-            int gameScore = mSceneScores[pGameScemeName].GetSceneScore(mCategorys, mSuits, mSuitItems);
-            return gameScore;
+            return mSceneScores[pGameScemeName].GetSceneScore(mCategorys, mSuits, mSuitItems);
         }
         
         return 0;
@@ -173,18 +168,18 @@ public class GameScoreManager
     /// </summary>
     public int TotalScore()
     {
-        List<GameSceneNames> mSceneNameList = new List<GameSceneNames>();
+        List<GameSceneNames> sceneNameList = new List<GameSceneNames>();
         foreach (KeyValuePair<GameSceneNames, GameSceneScore> pair in mSceneScores)
         {
             if (pair.Value.hasItem)
             {
-                mSceneNameList.Add(pair.Key);
+                sceneNameList.Add(pair.Key);
             }
         }
 
-        foreach (GameSceneNames mSceneName in mSceneNameList)
+        foreach (GameSceneNames sceneName in sceneNameList)
         {
-            mSceneScores.Remove(mSceneName);
+            mSceneScores.Remove(sceneName);
         }
         
         foreach(KeyValuePair<string, SkinnedMeshRenderer> pair in mDressController.mDressedSytleItemLinkedRenderers)
@@ -212,32 +207,32 @@ public class GameScoreManager
     /// </summary>
     private bool setModelItem(TallenorDressStyleCategoryItemData pStyleCategoryItemData)
     {
-        string mCategory = pStyleCategoryItemData.StyleItemInfo.category;
-        string mItem = pStyleCategoryItemData.linkedModelItemInfo.name;
-        GameSceneNames mSceneName = GameSceneNames.None;
+        string categoryName = pStyleCategoryItemData.StyleItemInfo.category;
+        string itemName = pStyleCategoryItemData.linkedModelItemInfo.name;
+        GameSceneNames sceneName = GameSceneNames.None;
 
-        if (mCategorys.ContainsKey(mCategory))
+        if (mCategorys.ContainsKey(categoryName))
         {
             // The scene comes from the category entry in the config, not from the item.
-            mSceneName = StringToGameSceneNames(mCategorys[mCategory].SceneName);
+            sceneName = StringToGameSceneNames(mCategorys[categoryName].SceneName);
         }
 
-        if (mSceneName == GameSceneNames.None)
+        if (sceneName == GameSceneNames.None)
         {
             return false;
         }
 
-        if (mSceneScores.ContainsKey(mSceneName))
+        if (mSceneScores.ContainsKey(sceneName))
         {
-            mSceneScores[mSceneName].AddSceneCategary = mCategory;
-            mSceneScores[mSceneName].AddSceneItem = mItem;
+            mSceneScores[sceneName].AddSceneCategary = categoryName;
+            mSceneScores[sceneName].AddSceneItem = itemName;
         }
         else
         {
-            GameSceneScore model = new GameSceneScore(mSceneName, 0);
-            model.AddSceneCategary = mCategory;
-            model.AddSceneItem = mItem;
-            mSceneScores.Add(mSceneName, model);
+            GameSceneScore model = new GameSceneScore(sceneName, 0);
+            model.AddSceneCategary = categoryName;
+            model.AddSceneItem = itemName;
+            mSceneScores.Add(sceneName, model);
         }
 
         return true;
@@ -254,8 +249,7 @@ public class GameScoreManager
         }
         else
         {
-            GameSceneScore model = new GameSceneScore(pSceneName, pScore);
-            mSceneScores.Add(pSceneName, model);
+            mSceneScores.Add(pSceneName, new GameSceneScore(pSceneName, pScore));
         }
     }
 
