@@ -226,11 +226,11 @@ public static class SpaPropModelKit
         if (pointValue != null)
         {
             // Expects "x,y,z" with decimal points; fewer than three parts throw.
-            string[] tempArray = pointValue.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] coordinateStrings = pointValue.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-            vector3.x = float.Parse(tempArray[0], System.Globalization.CultureInfo.InvariantCulture);
-            vector3.y = float.Parse(tempArray[1], System.Globalization.CultureInfo.InvariantCulture);
-            vector3.z = float.Parse(tempArray[2], System.Globalization.CultureInfo.InvariantCulture);
+            vector3.x = float.Parse(coordinateStrings[0], System.Globalization.CultureInfo.InvariantCulture);
+            vector3.y = float.Parse(coordinateStrings[1], System.Globalization.CultureInfo.InvariantCulture);
+            vector3.z = float.Parse(coordinateStrings[2], System.Globalization.CultureInfo.InvariantCulture);
             return vector3;
         }
         return vector3;
@@ -253,33 +253,33 @@ public static class SpaPropModelKit
     }
     public static void LoadSpaItemPropInfoDataFromXmlFile(SpaCategoryPropModel pSCPM, XmlNode pNode)
     {
-        XmlNodeList stubXmlNodeList = pNode.SelectNodes("item");
-        foreach (XmlNode stubXmlDot in stubXmlNodeList)
+        XmlNodeList itemXmlNodeList = pNode.SelectNodes("item");
+        foreach (XmlNode itemNode in itemXmlNodeList)
         {
             SpaItemPropModel itemPropModel = new SpaItemPropModel();
-            itemPropModel.name = SpaPropModelKit.StringNodeValue(stubXmlDot, "name");
+            itemPropModel.name = SpaPropModelKit.StringNodeValue(itemNode, "name");
 
-            itemPropModel.operateMode = SpaPropModelKit.OperateModeNodeValue(stubXmlDot, "operateMode");
+            itemPropModel.operateMode = SpaPropModelKit.OperateModeNodeValue(itemNode, "operateMode");
 
-            itemPropModel.brushSize = SpaPropModelKit.FloatNodeValue(stubXmlDot, "brushsize");
+            itemPropModel.brushSize = SpaPropModelKit.FloatNodeValue(itemNode, "brushsize");
 
-            itemPropModel.paintMask = SpaPropModelKit.StringNodeValue(stubXmlDot, "maskpath");
+            itemPropModel.paintMask = SpaPropModelKit.StringNodeValue(itemNode, "maskpath");
 
             // Erase is on only for the delete operate mode.
-            itemPropModel.erase = SpaPropModelKit.OperateModeNodeValue(stubXmlDot, "operateMode") == OperateMode.delete;
+            itemPropModel.erase = SpaPropModelKit.OperateModeNodeValue(itemNode, "operateMode") == OperateMode.delete;
 
-            itemPropModel.textureUI = SpaPropModelKit.StringNodeValue(stubXmlDot, "uiname");
+            itemPropModel.textureUI = SpaPropModelKit.StringNodeValue(itemNode, "uiname");
 
-            itemPropModel.textureProp = SpaPropModelKit.StringNodeValue(stubXmlDot, "propname");
+            itemPropModel.textureProp = SpaPropModelKit.StringNodeValue(itemNode, "propname");
 
-            itemPropModel.texturePos = SpaPropModelKit.Vector3NodeValue(stubXmlDot, "proppos");
-            itemPropModel.resPointPos = SpaPropModelKit.Vector3NodeValue(stubXmlDot, "pointpos");
-            itemPropModel.voice = SpaPropModelKit.StringNodeValue(stubXmlDot, "voice");
+            itemPropModel.texturePos = SpaPropModelKit.Vector3NodeValue(itemNode, "proppos");
+            itemPropModel.resPointPos = SpaPropModelKit.Vector3NodeValue(itemNode, "pointpos");
+            itemPropModel.voice = SpaPropModelKit.StringNodeValue(itemNode, "voice");
 
-            itemPropModel.layer = SpaPropModelKit.IntNodeValue(stubXmlDot, "layer");
-            itemPropModel.texLayer = SpaPropModelKit.IntNodeValue(stubXmlDot, "tex_layer");
+            itemPropModel.layer = SpaPropModelKit.IntNodeValue(itemNode, "layer");
+            itemPropModel.texLayer = SpaPropModelKit.IntNodeValue(itemNode, "tex_layer");
 
-            itemPropModel.mFillMode = SpaPropModelKit.FillModeNodeValue(stubXmlDot, "fillMode");
+            itemPropModel.mFillMode = SpaPropModelKit.FillModeNodeValue(itemNode, "fillMode");
 
             // Back link so an item can reach its category.
             itemPropModel.mSpaCategoryPropModel = pSCPM;
@@ -290,18 +290,17 @@ public static class SpaPropModelKit
 
     public static void LoadSpaCategoryPropInfoDataFromXmlFile(List<SpaCategoryPropModel> pListSCPM, XmlNode pNode)
     {
-        XmlNodeList categoryXmlNodeList = null;
-        categoryXmlNodeList = pNode.SelectNodes("category");
-        foreach (XmlNode nodeDot in categoryXmlNodeList)
+        XmlNodeList categoryXmlNodeList = pNode.SelectNodes("category");
+        foreach (XmlNode categoryNode in categoryXmlNodeList)
         {
             SpaCategoryPropModel model = new SpaCategoryPropModel();
 
-            model.category = SpaPropModelKit.StringNodeValue(nodeDot, "name");
-            model.layer = SpaPropModelKit.IntNodeValue(nodeDot, "layer");
-            model.texLayer = SpaPropModelKit.IntNodeValue(nodeDot, "tex_layer");
-            model.initPaint = SpaPropModelKit.StringNodeValue(nodeDot, "initPaint");
+            model.category = SpaPropModelKit.StringNodeValue(categoryNode, "name");
+            model.layer = SpaPropModelKit.IntNodeValue(categoryNode, "layer");
+            model.texLayer = SpaPropModelKit.IntNodeValue(categoryNode, "tex_layer");
+            model.initPaint = SpaPropModelKit.StringNodeValue(categoryNode, "initPaint");
 
-            LoadSpaItemPropInfoDataFromXmlFile(model, nodeDot);
+            LoadSpaItemPropInfoDataFromXmlFile(model, categoryNode);
 
             pListSCPM.Add(model);
         }

@@ -34,14 +34,10 @@ public class SpaPropManager
             return;
         }
 
-        XmlElement dotNode = null;
-        dotNode = doc.DocumentElement;
-
-        XmlNode stubNode = null;
         // An absolute path, so the categories element must be the document root.
-        stubNode = dotNode.SelectSingleNode("/categorys");
+        XmlNode categoriesNode = doc.DocumentElement.SelectSingleNode("/categorys");
 
-        SpaPropModelKit.LoadSpaCategoryPropInfoDataFromXmlFile(mSpaCategoryPropModels, stubNode);
+        SpaPropModelKit.LoadSpaCategoryPropInfoDataFromXmlFile(mSpaCategoryPropModels, categoriesNode);
     }
 
     public List<SpaCategoryPropModel> SpaCategoryPropModels()
@@ -54,17 +50,14 @@ public class SpaPropManager
     /// </summary>
     public int CategoryItemNum(string pCategoty)
     {
-        int num = 0;
-
-        foreach (SpaCategoryPropModel mSpaCategoryPropModel in mSpaCategoryPropModels)
+        foreach (SpaCategoryPropModel categoryModel in mSpaCategoryPropModels)
         {
-            if (mSpaCategoryPropModel.category == pCategoty)
+            if (categoryModel.category == pCategoty)
             {
-                num = mSpaCategoryPropModel.mItems.Count;
-                return num;
+                return categoryModel.mItems.Count;
             }
         }
 
-        return num;
+        return 0;
     }
 }
