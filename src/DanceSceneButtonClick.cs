@@ -34,8 +34,7 @@ public class DanceSceneButtonClick : DanceSceneButton
 	
 	public void SetButtonPosition(TallenorDanceOneButtonClickData pButtonData, bool canClick)
 	{
-		Vector3 tmpPos = new Vector3( pButtonData.ButtonPosX ,pButtonData.ButtonPosY ,transform.localPosition.z);
-		transform.localPosition = tmpPos;
+		transform.localPosition = new Vector3( pButtonData.ButtonPosX ,pButtonData.ButtonPosY ,transform.localPosition.z);
 		
 		mIsCanClick = canClick;
 		if(!mIsCanClick)
@@ -43,8 +42,7 @@ public class DanceSceneButtonClick : DanceSceneButton
 			// A zero-size collider stops all taps, and the button is drawn as missed.
 			gameObject.GetComponent<BoxCollider>().size = new Vector3(0f , 0f , 0f);	
 			
-			UISprite myUISprite = this.GetComponent<UISprite>();
-			myUISprite.spriteName = "click_btn/miss_btn";
+			this.GetComponent<UISprite>().spriteName = "click_btn/miss_btn";
 		}		
 	}
 	

@@ -71,7 +71,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 		
 		// Distance between the buttons. For example, (0,0) and (3,4) give 5, and the flash x-scale
 		// becomes 5 / width.
-		float x = Mathf.Sqrt(Mathf.Abs(tmplocalPos1.x - tmplocalPos2.x)*Mathf.Abs(tmplocalPos1.x - tmplocalPos2.x)+Mathf.Abs(tmplocalPos1.y - tmplocalPos2.y)*Mathf.Abs(tmplocalPos1.y - tmplocalPos2.y));
+		float tDistance = Mathf.Sqrt(Mathf.Abs(tmplocalPos1.x - tmplocalPos2.x)*Mathf.Abs(tmplocalPos1.x - tmplocalPos2.x)+Mathf.Abs(tmplocalPos1.y - tmplocalPos2.y)*Mathf.Abs(tmplocalPos1.y - tmplocalPos2.y));
 		// Angle in degrees. Atan gives only -90 to 90, so swapping the two buttons gives the same
 		// angle.
 		float angle = Mathf.Atan((tmplocalPos2.y - tmplocalPos1.y)/(tmplocalPos2.x - tmplocalPos1.x))*57.29578f;
@@ -79,7 +79,7 @@ public class DanceSceneButtonDoubleClick : DanceSceneButton
 		mFlash.transform.localPosition = new Vector3( (tmplocalPos1.x+tmplocalPos2.x)/2f, (tmplocalPos1.y+tmplocalPos2.y)/2f, mFlash.transform.localPosition.z);
 		// Rotate adds to the current rotation, so each call turns the flash further.
 		mFlash.transform.Rotate(new Vector3(0f , 0f , angle));
-		mFlash.transform.localScale = new Vector3(x/mFlashWidth, mFlash.transform.localScale.y, mFlash.transform.localScale.z);
+		mFlash.transform.localScale = new Vector3(tDistance/mFlashWidth, mFlash.transform.localScale.y, mFlash.transform.localScale.z);
 		
 		mIsCanClick = canClick;
 		if(!mIsCanClick)

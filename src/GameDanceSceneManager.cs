@@ -187,9 +187,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
     string[] mBridemaidsdress = { "bridemaidsdress1", "bridemaidsdress2", "bridemaidsdress3" };
     string[] mBridemaidshair = { "bridemaidshair1", "bridemaidshair2", "bridemaidshair3" };
     string[,] mBridemaidsCloth = new string[3, 2];
-    int tFristIndex;
-    int tScondIndex = 1;
-    int tThirdIndex = 2;
+    int mFristIndex;
+    int mScondIndex = 1;
+    int mThirdIndex = 2;
 
     private Transform mGroomTrans;
 
@@ -323,32 +323,32 @@ public class GameDanceSceneManager : GameSceneManagerBase
 
         // Every bridesmaid gets the same randomly picked dress, because the one index chosen here
         // is used for all three slots.
-        string[] ttBridemaidsdress = new string[mBridemaidsdress.Length];
-        int tbridemaidsdress = UnityEngine.Random.Range(0, mBridemaidsdress.Length);
+        string[] tBridemaidsdress = new string[mBridemaidsdress.Length];
+        int tDressIndex = UnityEngine.Random.Range(0, mBridemaidsdress.Length);
         for (int i = 0; i < mBridemaidsdress.Length; i++)
         {
-            ttBridemaidsdress[i] = mBridemaidsdress[tbridemaidsdress];
+            tBridemaidsdress[i] = mBridemaidsdress[tDressIndex];
         }
         // Hair is rotated instead of shared, so each bridesmaid gets a different style. With a
         // pick of 1, slot 0 gets -1+3=2, slot 1 gets 0 and slot 2 gets 1.
-        string[] ttBridemaidshair = new string[mBridemaidshair.Length];
-        int tbridemaidshair = UnityEngine.Random.Range(0, mBridemaidshair.Length);
+        string[] tBridemaidshair = new string[mBridemaidshair.Length];
+        int tHairShift = UnityEngine.Random.Range(0, mBridemaidshair.Length);
         for (int i = 0; i < mBridemaidshair.Length; i++)
         {
-            int temp = (i - tbridemaidshair);
-            if(temp < 0)
+            int tHairIndex = (i - tHairShift);
+            if(tHairIndex < 0)
             {
-                temp += mBridemaidshair.Length;
+                tHairIndex += mBridemaidshair.Length;
             }
-            ttBridemaidshair[i] = mBridemaidshair[temp];
+            tBridemaidshair[i] = mBridemaidshair[tHairIndex];
         }
 
         // Row i is for bridesmaid i+1, because CreateDancers reads row i-1 for role i. Column 0 is
         // the dress and column 1 is the hair.
         for (int i = 0; i < 3; i++)
         {
-            mBridemaidsCloth[i, 0] = ttBridemaidsdress[i];
-            mBridemaidsCloth[i, 1] = ttBridemaidshair[i];
+            mBridemaidsCloth[i, 0] = tBridemaidsdress[i];
+            mBridemaidsCloth[i, 1] = tBridemaidshair[i];
         }
 
         // These are seconds after mStartDanceTime. Each 3-2-1 cue is set a little before or after
@@ -531,12 +531,12 @@ public class GameDanceSceneManager : GameSceneManagerBase
             // Spreads the bridesmaids evenly around the middle. With i = 1, 2, 3 the x offsets are
             // -0.6, 0 and 0.6, placed 0.5 behind the couple.
             float tOffsetX = (i - 2) * 0.6f;
-            GameObject obj = AddDynamicChildObject<Transform>(m3DSceneRoot, dancerPrefab).gameObject;
-            obj.transform.localPosition = new Vector3(tOffsetX, 0f, -0.5f);
-            obj.name = "stooge " + i;
+            GameObject tDancerObj = AddDynamicChildObject<Transform>(m3DSceneRoot, dancerPrefab).gameObject;
+            tDancerObj.transform.localPosition = new Vector3(tOffsetX, 0f, -0.5f);
+            tDancerObj.name = "stooge " + i;
 
-            mAnimFlowRoles[i] = new TallenorAnimationFlowRole(obj, "stooge");
-            mCharacterAnimPlayers[i] = obj.AddComponent<TallenorRoleIdleAnimationPlayer>();
+            mAnimFlowRoles[i] = new TallenorAnimationFlowRole(tDancerObj, "stooge");
+            mCharacterAnimPlayers[i] = tDancerObj.AddComponent<TallenorRoleIdleAnimationPlayer>();
             mCharacterAnimPlayers[i].enabled = false;
             mCharacterAnimPlayers[i].GetComponent<Animation>().Play("banniang_stay");
 
@@ -964,8 +964,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
         // The count runs for about 1.8 s whatever the total is. Each frame adds
         // deltaTime*total/1.8, so a total of 900 rises about 500 per second. The last step is
         // clamped to the exact total. A total of 0 skips the loop.
-        int ttotalScore = mBrideTotalScore;
-        float tCount = ttotalScore;
+        float tCount = mBrideTotalScore;
         float tCountScore = 0;
 
         AudioSource tSource = tScoreLabalTotal.transform.GetComponentInChildren<AudioSource>();
@@ -1306,8 +1305,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
                 {
                     foreach (TallenorDanceOneButtonClickData tData in mDanceIndexData.AppDatas[mCurDanceBtnIndex].oneButtonClickDatas)
                     {
-                        GameObject tObject = TallenorGlobalDefs.AddChild(mDancePositionObj, singleClickBtn);
-                        DanceSceneButtonClick tDanceSceneButtonClick = tObject.GetComponent<DanceSceneButtonClick>();
+                        DanceSceneButtonClick tDanceSceneButtonClick = TallenorGlobalDefs.AddChild(mDancePositionObj, singleClickBtn).GetComponent<DanceSceneButtonClick>();
                         tDanceSceneButtonClick.Init();
                         // While the bride is stumbling, the prompt is created with the click flag
                         // false. AddScore then does not count a 0 on it as a miss.
@@ -1329,8 +1327,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
                 {
                     foreach (TallenorDanceTwoButtonClickData tData in mDanceIndexData.AppDatas[mCurDanceBtnIndex].twoButtonClickDatas)
                     {
-                        GameObject tObject = TallenorGlobalDefs.AddChild(mDancePositionObj.gameObject, doubleClickBtn);
-                        DanceSceneButtonDoubleClick tDanceSceneButtonDoubleClick = tObject.GetComponent<DanceSceneButtonDoubleClick>();
+                        DanceSceneButtonDoubleClick tDanceSceneButtonDoubleClick = TallenorGlobalDefs.AddChild(mDancePositionObj.gameObject, doubleClickBtn).GetComponent<DanceSceneButtonDoubleClick>();
                         tDanceSceneButtonDoubleClick.init();
                         tDanceSceneButtonDoubleClick.setButtonPosition(tData, !isAngery);
                         if (!TallenorGlobalDefs.Settings_MusicIsOn)
@@ -1612,12 +1609,12 @@ public class GameDanceSceneManager : GameSceneManagerBase
     /// </summary>
     void CalculateBrideScore()
     {
-        int ttotal = mSpaHighScore + mMakeupHighScore + mDressupHighScore + mDanceHighScore;
+        int tMaxTotalScore = mSpaHighScore + mMakeupHighScore + mDressupHighScore + mDanceHighScore;
         mBrideSPAScore = GameScoreManager.SharedScore.SceneScore(GameSceneNames.SPA);
         mBrideMakeupScore = GameScoreManager.SharedScore.SceneScore(GameSceneNames.MakeUp);
         mBrideDressScore = GameScoreManager.SharedScore.SceneScore(GameSceneNames.DressUp);
         mBrideTotalScore = mBrideSPAScore + mBrideMakeupScore + mBrideDressScore + mBrideDanceScore;
-        mBrideScoreLevel = (float)mBrideTotalScore / (float)ttotal;
+        mBrideScoreLevel = (float)mBrideTotalScore / tMaxTotalScore;
     }
 
     /// <summary>
