@@ -329,8 +329,7 @@ public class GameFaceController : MonoBehaviour {
     /// </summary>
     bool HasHair006()
     {
-        GameObject hair006 = GameObject.Find("asset_hair_001_item_006");
-        if(hair006 != null)
+        if(GameObject.Find("asset_hair_001_item_006") != null)
         {
             return true;
         }

@@ -89,9 +89,7 @@ public class GameMakeupController : MonoBehaviour
         // painting.
         mMeshCollider = mMakeupTarget.gameObject.AddComponent<MeshCollider>();
 
-        SkinnedMeshRenderer r = mMakeupTarget.GetComponent<SkinnedMeshRenderer>();
-
-        mMeshCollider.sharedMesh = r.sharedMesh;
+        mMeshCollider.sharedMesh = mMakeupTarget.GetComponent<SkinnedMeshRenderer>().sharedMesh;
 
         mMakeupKit = new TallenorMakeupPaintKit(mMakeupTarget.gameObject);
 
@@ -153,14 +151,14 @@ public class GameMakeupController : MonoBehaviour
             return;
         }
 
-        Ray mScreenRay = Camera.main.ScreenPointToRay(pPropPoint);
+        Ray screenRay = Camera.main.ScreenPointToRay(pPropPoint);
 
-        MeshCollider mCollider = mMakeupTarget.GetComponent<MeshCollider>();
+        MeshCollider targetCollider = mMakeupTarget.GetComponent<MeshCollider>();
 
-        RaycastHit mHitInfo;
-        if (mCollider.Raycast(mScreenRay, out mHitInfo, Mathf.Infinity))
+        RaycastHit hitInfo;
+        if (targetCollider.Raycast(screenRay, out hitInfo, Mathf.Infinity))
         {
-            mMakeupKit.Paint(mHitInfo.textureCoord);
+            mMakeupKit.Paint(hitInfo.textureCoord);
         }
         else
         {

@@ -40,9 +40,8 @@ public class GameMakeupToolController : UIDragDropItem {
 		selfUISprite = transform.GetComponent<UISprite>();
 		mUICamera = transform.GetComponentInParent<Camera>();
 
-		BoxCollider  tmpTargetCollider =  targetShieldTrans.GetComponent<BoxCollider>();
 		// The face shield's collider is fixed at 180 by 250.
-		tmpTargetCollider.size = new Vector3(180f, 250f, 0f); 
+		targetShieldTrans.GetComponent<BoxCollider>().size = new Vector3(180f, 250f, 0f); 
 		
 	}
 
@@ -114,9 +113,7 @@ public class GameMakeupToolController : UIDragDropItem {
 	private  void   SetTransPosition(){
 
 
-		Vector3  tmpPos =  mUICamera.ScreenToWorldPoint(UICamera.currentTouch.pos);
-
-		mTrans.position = tmpPos;
+		mTrans.position = mUICamera.ScreenToWorldPoint(UICamera.currentTouch.pos);
 		// Applies the offset in the tool's own space, so the offset turns and scales with the
 		// tool.
 		mTrans.position = mTrans.TransformPoint(TargetButtonRecord.targetOffSetPos);

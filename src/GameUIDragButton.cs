@@ -30,7 +30,7 @@ public class GameUIDragButton : MonoBehaviour
     public  bool isCuke = false;
     public  bool isNoseStrip = false;
 
-    private string iconSelectedSpriteName;
+    private string mIconSelectedSpriteName;
 
     private SpaItemPropModel mButtonData;
     private Camera mUICamera;
@@ -107,10 +107,8 @@ public class GameUIDragButton : MonoBehaviour
 
         // The touch is clamped to the screen window before conversion, so the prop can never be
         // dragged past the screen edges.
-        Vector3 worldPoint = UICamera.currentTouch.pos;
-        Vector2 currentPosition = new Vector2(worldPoint.x, worldPoint.y);
-        Vector3 limitPosition = LimitRange(currentPosition);
-		propButtonAtlas.transform.position = ObjectCamera.ScreenToWorldPoint(limitPosition);
+        Vector3 touchPoint = UICamera.currentTouch.pos;
+		propButtonAtlas.transform.position = ObjectCamera.ScreenToWorldPoint(LimitRange(new Vector2(touchPoint.x, touchPoint.y)));
     }
 
     public virtual void OnDragItemEnd(GameObject go)
@@ -256,7 +254,7 @@ public class GameUIDragButton : MonoBehaviour
     /// true shows the prop and hides the icon if UiHidden; false shows the icon and hides the prop
     /// if PropHidden.
     /// </summary>
-    private void SwitchUiSprite(bool pStatus, bool isEnd = false)
+    private void SwitchUiSprite(bool pStatus, bool pIsEnd = false)
     {
         if (pStatus)
         {
@@ -277,7 +275,7 @@ public class GameUIDragButton : MonoBehaviour
             }
             uiButtonAtlas.enabled = true;
             // delete tweezers
-            if (isEnd && isNoseStrip)
+            if (pIsEnd && isNoseStrip)
                 uiButtonAtlas.enabled = false;
         }
     }

@@ -43,18 +43,18 @@ public class NoseStripGliter : MonoBehaviour {
 		
 		if(TallenorCommon.GlobalCommon.TallenorGlobalDefs.Settings_MusicIsOn)
 		{
-			AudioSource mUIAudioSource = transform.GetComponent<AudioSource>();
-			if (mUIAudioSource != null) 
+			AudioSource audioSource = transform.GetComponent<AudioSource>();
+			if (audioSource != null) 
 			{
-				AudioClip _OrclipClip = mUIAudioSource.clip;
+				AudioClip originalClip = audioSource.clip;
 				// The sound plays once before blinking, and the original clip is put back
 				// afterwards.
-				mUIAudioSource.clip = (Resources.Load("1.01") as AudioClip);
+				audioSource.clip = (Resources.Load("1.01") as AudioClip);
 				transform.GetComponent<AudioSource>().Play();
 				while (transform.GetComponent<AudioSource>().isPlaying)
 					yield return new WaitForEndOfFrame();
 
-				mUIAudioSource.clip = _OrclipClip;
+				audioSource.clip = originalClip;
 			}
 		}
 		
