@@ -72,8 +72,7 @@ public class GameInvitationPresent : MonoBehaviour
             // Keeps the panel's own depth, so the fly-away animation moves only in x and y.
             mTipPos.z = mPopupPanel.transform.localPosition.z;
 
-            GameUISpriteIDButton[] buttons = mPopupPanel.GetComponentsInChildren<GameUISpriteIDButton>();
-            foreach (GameUISpriteIDButton b in buttons)
+            foreach (GameUISpriteIDButton b in mPopupPanel.GetComponentsInChildren<GameUISpriteIDButton>())
             {
                 b.onWidgetClicked += OnSpriteButtonClicked;
                 b.onWidgetPressed += OnSpriteButtonPressed;
@@ -85,9 +84,7 @@ public class GameInvitationPresent : MonoBehaviour
                 }
             }
 
-            GameUiInvitationAutoController tGameUiInvitationAutoController =
-                popupObj.GetComponentInChildren<GameUiInvitationAutoController>();
-            tGameUiInvitationAutoController.PopupMessageType = pMessageType;
+            popupObj.GetComponentInChildren<GameUiInvitationAutoController>().PopupMessageType = pMessageType;
 
             // The mask collider swallows touches behind the popup while it is up.
             mMainController.MainScreenMask.ColliderEnabled = true;

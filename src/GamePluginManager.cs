@@ -25,9 +25,9 @@ public class GamePluginManager : MonoBehaviour
         {
             if (mSharedManager == null)
             {
-                GameObject pSharedObject = new GameObject("Main Plugin Manager");
+                GameObject tSharedObject = new GameObject("Main Plugin Manager");
 
-                mSharedManager = pSharedObject.AddComponent<GamePluginManager>();
+                mSharedManager = tSharedObject.AddComponent<GamePluginManager>();
 
                 mSharedManager.InitAppSettings();
             }
@@ -220,11 +220,11 @@ public class GamePluginManager : MonoBehaviour
 
 #if UNITY_ANDROID
         Debug.LogWarning("SystemInfo.operatingSystem is:" + SystemInfo.operatingSystem);
-        int sdk = 0;
+        int tOsMajorVersion = 0;
 
-        string SdkType = SystemInfo.operatingSystem.Replace("Android OS ", string.Empty);
-        int.TryParse(SdkType.Split('.', ' ')[0], out sdk);
-        if (sdk >= 4)
+        string tOsVersion = SystemInfo.operatingSystem.Replace("Android OS ", string.Empty);
+        int.TryParse(tOsVersion.Split('.', ' ')[0], out tOsMajorVersion);
+        if (tOsMajorVersion >= 4)
         {
             EtceteraAndroid.initTTS();
             EtceteraAndroid.setAlertDialogTheme(2);
@@ -886,12 +886,12 @@ public class GamePluginManager : MonoBehaviour
         mProcessResult = ProcessResult.None;
         mProcessResultInfo = string.Empty;
 
-        bool res = EtceteraAndroid.saveImageToGallery(pImagePath,
+        bool tIsSaved = EtceteraAndroid.saveImageToGallery(pImagePath,
             System.IO.Path.GetFileNameWithoutExtension(pImagePath));
 
         yield return null;
 
-        mProcessResult =  res ? 
+        mProcessResult =  tIsSaved ? 
             ProcessResult.ProcessSucceed : ProcessResult.ProcessFailed;
 
         string msg = string.Empty;
@@ -936,8 +936,6 @@ public class GamePluginManager : MonoBehaviour
             {
                 yield return new WaitForEndOfFrame();
             }
-
-            mPickedImagePath = mPickedImagePath;
         }
 
         // just for test
@@ -1242,7 +1240,7 @@ public class GamePluginManager : MonoBehaviour
 
     private void StoreKitUpdateProductItemDatas()
     {
-        int i = 0;
+        int tUpdatedItemCount = 0;
         List<TallenorStoreProductItemData> productDatas = GameData.SharedData.StoreProductDatas;
         if (Application.platform == RuntimePlatform.Android
             || Application.platform == RuntimePlatform.IPhonePlayer
@@ -1252,7 +1250,7 @@ public class GamePluginManager : MonoBehaviour
             {
                 item.Price = PSDKMgr.Instance.GetBilling().GetLocalizedPriceString(item.BundleId);
                 item.CurrencySymbol = string.Empty;
-                i++;
+                tUpdatedItemCount++;
                 Debug.Log(item.BundleId + " - " + item.CurrencySymbol + item.Price);
             }
         }
@@ -1263,11 +1261,11 @@ public class GamePluginManager : MonoBehaviour
 
                 item.Price = "0.99";
 
-                i++;
+                tUpdatedItemCount++;
             }
         }
 
-        if (i >= productDatas.Count)
+        if (tUpdatedItemCount >= productDatas.Count)
         {
             StoreProductInfoIsUpdated = true;
         }

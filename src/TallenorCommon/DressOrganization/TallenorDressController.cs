@@ -165,7 +165,7 @@ namespace TallenorCommon.DressOrganization
             {
                 TakeOffStyleItem(tCategoryInfo.covers);
             }
-            GameObject tInstance = Instantiate(tArt) as GameObject;
+            GameObject tInstance = Instantiate(tArt);
             tInstance.name = tModelItem;
             tInstance.transform.SetParent(mCharacter, false);
             SkinnedMeshRenderer tRenderer = tInstance.GetComponentInChildren<SkinnedMeshRenderer>();

@@ -29,7 +29,7 @@ namespace TallenorCommon.GlobalCommon
         /// </summary>
         public static GameObject AddChild(GameObject pParent, string pName, GameObject pPrefab)
         {
-            GameObject tChild = pPrefab != null ? Object.Instantiate(pPrefab) as GameObject : new GameObject("GameObject");
+            GameObject tChild = pPrefab != null ? Object.Instantiate(pPrefab) : new GameObject("GameObject");
             if (pPrefab != null)
             {
                 tChild.name = pPrefab.name;
